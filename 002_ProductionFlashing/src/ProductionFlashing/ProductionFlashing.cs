@@ -1,0 +1,35 @@
+namespace ProductionFlashing
+{
+    public enum PenType
+    {
+        Unknown,
+        PulsePen,
+        ChameleonPen,
+        Beetle,
+        Cayenne,
+    }
+
+    /// <summary>
+    /// Tells whether a step must run, may run or is turned off.
+    /// </summary>
+    public enum Require_Type { Optional, Required, Disabled }
+
+    /// <summary>
+    /// Order of the stages a pen passes through; Error is a separate end state.
+    /// </summary>
+    public enum ProcessState
+    {
+        Init,
+        DFUDetaching,
+        DFUDetached,
+        DFUDownloading,
+        DFUDownloaded,
+        MasterReset,
+        InstallApps,
+        Verification,
+        Finished,
+        AppInstallRunning,
+        AppInstallDone,
+        Error
+    };
+}
