@@ -554,7 +554,7 @@ namespace ProductionFlashing
             bool result = true;
             foreach (PenResourceInfo info in penResourceInfos)
             {
-                if (info.FwRequire != FirmwareRequiration.NotApplicable && 
+                if (info.FwRequire != Require_Type.Disabled && 
                     !System.IO.Directory.Exists(parentFolder + info.FullName))
                 {
                     return false;

@@ -88,6 +88,9 @@ namespace ProductionFlashing
             // Designer Boilerplate
             InitializeComponent();
             
+            // Mono's ListBox refuses a data source while SelectionMode is None; the rows are
+            // owner drawn, so One looks the same.
+            PenStatusList.SelectionMode = SelectionMode.One;
             // Set the data bindings for potential display updates
             PenStatusList.DataSource = FlashingUtil.Pens;
 

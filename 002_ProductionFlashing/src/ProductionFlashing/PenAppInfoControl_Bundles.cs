@@ -5,8 +5,6 @@ using System.Drawing;
 using System.Threading;
 using System.Windows.Forms;
 
-using com.quabenor.settings;
-
 namespace ProductionFlashing
 {
     public partial class PenAppInfoControl_Bundles : UserControl, IPenAppInfoCtrl
@@ -480,7 +478,7 @@ namespace ProductionFlashing
                             List<int> penTypes = group.PenTypeList;
                             foreach (int ptype in penTypes)
                             {
-                                if (resourceInfo.PenType == ((PenType)ptype))
+                                if ((int)resourceInfo.PenType == ptype)
                                 {
                                     penResourceInfo = resourceInfo;
                                     break;

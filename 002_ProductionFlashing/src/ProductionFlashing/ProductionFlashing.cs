@@ -19,6 +19,8 @@ namespace ProductionFlashing
     /// </summary>
     public enum ProcessState
     {
+        None,   // no step taken yet
+        Ready,  // updater made, waiting for its first step
         Init,
         DFUDetaching,
         DFUDetached,
