@@ -366,7 +366,7 @@ namespace ProductionFlashing
             // 
             this.lblVersion.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
             this.lblVersion.ForeColor = System.Drawing.Color.Green;
-            this.lblVersion.Location = new System.Drawing.Point(330, 17);
+            this.lblVersion.Location = new System.Drawing.Point(324, 17);
             this.lblVersion.Name = "lblVersion";
             this.lblVersion.Size = new System.Drawing.Size(156, 20);
             this.lblVersion.TabIndex = 7;
