@@ -1,11 +1,15 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
+using System.Text;
 using System.Windows.Forms;
 
 namespace ProductionFlashing.Tests
 {
     /// <summary>
     /// Reaches the form's designer fields and private handlers, as the designer and the pen
-    /// events do.
+    /// events do, and makes the files that the tests feed the program.
     /// </summary>
     static class Helpers
     {
@@ -13,12 +17,90 @@ namespace ProductionFlashing.Tests
 
         public static object Find(object owner, string field)
         {
-            return owner.GetType().GetField(field, Any).GetValue(owner);
+            Type type = owner as Type ?? owner.GetType();
+            return type.GetField(field, Any).GetValue(owner is Type ? null : owner);
+        }
+
+        public static void Set(object owner, string field, object value)
+        {
+            Type type = owner as Type ?? owner.GetType();
+            type.GetField(field, Any).SetValue(owner is Type ? null : owner, value);
         }
 
         public static object Call(object owner, string method, params object[] args)
         {
-            return owner.GetType().GetMethod(method, Any).Invoke(owner, args);
+            Type type = owner as Type ?? owner.GetType();
+            return type.GetMethod(method, Any).Invoke(owner is Type ? null : owner, args);
+        }
+
+        /// <summary>
+        /// A new empty folder under the temp folder.
+        /// </summary>
+        public static string NewFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "pf-test-" + Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        /// <summary>
+        /// Forgets the last run's settings, so a new MainForm starts from the defaults.
+        /// </summary>
+        public static void ClearLastInfo()
+        {
+            Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(@"Software\Quabenor\FlashingTools", false);
+        }
+
+        /// <summary>
+        /// Writes a firmware file whose $VER table gives the version, date, branch (version guid)
+        /// and build number.
+        /// </summary>
+        public static string WriteDfu(string path, string version, string date = "2026/12/01", string branch = "main", string build = "45")
+        {
+            List<byte> data = new List<byte>(new byte[16]);
+            int verStart = data.Count;
+            data.AddRange(Encoding.ASCII.GetBytes("$VER\0\0\0\0"));
+            const int address = 0x10000;
+            AddInt(data, address);
+            // Version id, version, build time, guid, owner, feature lock, build config, entry time, build number.
+            string[] fields = { null, version, date, branch, null, null, null, null, build };
+            int strings = verStart + 12 + fields.Length * 4;
+            List<byte> text = new List<byte>();
+            foreach (string field in fields)
+            {
+                AddInt(data, field == null ? 0 : address + strings - verStart + text.Count);
+                if (field != null)
+                {
+                    text.AddRange(Encoding.ASCII.GetBytes(field + "\0"));
+                }
+            }
+            data.AddRange(text);
+            File.WriteAllBytes(path, data.ToArray());
+            return path;
+        }
+
+        static void AddInt(List<byte> data, int value)
+        {
+            data.AddRange(BitConverter.GetBytes(value));
+        }
+
+        /// <summary>
+        /// Runs a check now and then until it holds or the time is up, letting the form's
+        /// events run meanwhile.
+        /// </summary>
+        public static bool WaitFor(Func<bool> condition, int seconds = 30)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (!condition())
+            {
+                if (DateTime.Now > end)
+                {
+                    return false;
+                }
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(50);
+            }
+            return true;
         }
     }
 }

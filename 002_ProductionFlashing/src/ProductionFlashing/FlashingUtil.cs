@@ -504,9 +504,9 @@ namespace ProductionFlashing
             if(System.IO.File.Exists(sFWFilePath))
             {
                 // Rebuilds the parent folder by hand, with a trailing backslash. For example,
-                // C:\a\b\fw.dfu gives "C:\a\b\". Only backslashes are split, so a path written
-                // with forward slashes gives an empty parent.
-                string[] folders = sFWFilePath.Split("\\".ToCharArray());
+                // C:\a\b\fw.dfu gives "C:\a\b\". Forward slashes are split too, so /a/b/fw.dfu
+                // gives "\a\b\".
+                string[] folders = sFWFilePath.Split("\\/".ToCharArray());
                 
                 string parentPath = "";
                 for (int i = 0; i < folders.Length - 1; i ++)
@@ -615,7 +615,7 @@ namespace ProductionFlashing
             string rtn = "";
             if (System.IO.File.Exists(sFWFilePath))
             {
-                string[] folders = sFWFilePath.Split("\\".ToCharArray());
+                string[] folders = sFWFilePath.Split("\\/".ToCharArray());
 
                 string parentPath = "";
                 for (int i = 0; i < folders.Length - 1; i++)
