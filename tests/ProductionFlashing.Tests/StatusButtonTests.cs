@@ -28,6 +28,15 @@ namespace ProductionFlashing.Tests
                 bundles.AllowApp = false;
                 Assert.Equal("Set firmware file", button.Text);
                 Assert.False(button.Enabled);
+
+                // Master reset alone is work, and the Advanced tab's pens then need nothing else.
+                PenAppInfoControl_Advanced advanced = (PenAppInfoControl_Advanced)Helpers.Find(form, "penAppInfo_Advanced");
+                advanced.AllowFirmware = false;
+                advanced.AllowApp = false;
+                TabSwitchTests.Select(form, 1);
+                ((CheckBox)Helpers.Find(form, "MasterResetCheckbox")).Checked = true;
+                Assert.Equal("Ready (Click to start listening for pens)", button.Text);
+                Assert.True(button.Enabled);
             }
         }
 
