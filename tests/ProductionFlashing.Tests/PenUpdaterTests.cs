@@ -28,15 +28,18 @@ namespace ProductionFlashing.Tests
             Pens = Directory.CreateDirectory(Path.Combine(Dir, "pens")).FullName;
             Environment.SetEnvironmentVariable("SMARTPENS_DIR", Pens);
             Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(@"Software\Quabenor\FlashingTools", false);
+            // The pen callbacks are kept for the process and bound to the form that made them; this
+            // form makes its own.
+            MainForm.m_attachedCallback = MainForm.m_detachedCallback = null;
             Form = new MainForm();
         }
 
         public List<PenResourceInfo> Advanced()
         {
             TabControl tabs = (TabControl)Helpers.Find(Form, "tabCtrlFWAPP");
-            // Selected is only raised once the tab control has a window.
-            IntPtr unused = tabs.Handle;
             tabs.SelectedIndex = 1;
+            // A form never shown raises no Selected event, so the click's handler is called as the tab control would.
+            Helpers.Call(Form, "tabCtrlFWAPP_Selected", tabs, new TabControlEventArgs(tabs.TabPages[1], 1, TabControlAction.Selected));
             return (List<PenResourceInfo>)Helpers.Find(Form, "penResourceInfosAdvanced");
         }
 
@@ -215,8 +218,16 @@ namespace ProductionFlashing.Tests
                 infos[2].FirmwareFile = st.File_("fw/beetle.dfu", pulseFw);
                 File.Move(infos[2].FirmwareFile, infos[2].FirmwareFile + ".away");
                 foreach (PenResourceInfo info in infos) info.AllowInstallApps = false;
+                infos[3].Enable = false;
                 string pulse = st.Dock(61, 6101, 1), cham = st.Dock(62, 6201, 2);
                 st.Dock(63, 6301, 3);
+                // First in the list, waiting for a roach pen in DFU mode: no pulse or chameleon
+                // pen may take it.
+                st.Dock(69, 6901, 4);
+                PenUpdater roach = Direct(69, 6999, true, false, "", "");
+                roach.Config.PenType.MajorType = 4;
+                roach.State = ProcessState.DFUDetached;
+                lock (FlashingUtil.Pens) FlashingUtil.Pens.Add(roach);
 
                 st.Click();
                 IPenUpdater failed = PenStation.WaitForEnd(6301);
@@ -234,7 +245,8 @@ namespace ProductionFlashing.Tests
                 IPenUpdater again = PenStation.WaitForEnd(6301);
                 Assert.NotSame(failed, again);
                 Assert.Equal(ProcessState.Finished, again.State);
-                Assert.Equal(3, PenStation.Updaters().Length);
+                Assert.Equal(ProcessState.DFUDetached, roach.State);
+                Assert.Equal(4, PenStation.Updaters().Length);
             }
         }
 

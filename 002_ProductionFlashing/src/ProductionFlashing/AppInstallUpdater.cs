@@ -59,47 +59,35 @@ namespace ProductionFlashing
         }
 
         /// <summary>
-        /// The first attach kicks the install off; the thread runs it. Reconnects during the
-        /// install are ignored (MainForm already skips them in AppInstallRunning).
+        /// The one step, run on the thread that Update starts at the first attach. Reconnects
+        /// during the install are ignored (MainForm already skips them in AppInstallRunning).
         /// </summary>
-        public override void Update(PenHandle penHandle)
+        protected override void Step()
         {
-            if (!TakeStep(penHandle))
+            if (Config.AllowMasterReset)
             {
-                return;
+                EnterStage(ProcessState.MasterReset);
+                PenAPI.MasterReset(Handle);
             }
 
-            try
+            AppInstallAPI.PenUpdateCfg cfg = new AppInstallAPI.PenUpdateCfg();
+            if (Config.AllowDFU) cfg.installModes |= (int)AppInstallAPI.InsInstallMode.InsMode_InstallFirmware;
+            if (Config.AllowInstallApps) cfg.installModes |= (int)AppInstallAPI.InsInstallMode.InsMode_InstallApps;
+            if (Config.ForceInstall) cfg.installModes |= (int)AppInstallAPI.InsInstallMode.InsMode_ForceInstall;
+
+            EnterStage(ProcessState.AppInstallRunning);
+            PenHandle handle = Handle;
+            AppInstallAPI.InsResCode res = AppInstallAPI.insStartInstallFile(ref handle, Config.BundleFile, cfg, m_ProgressCallback, IntPtr.Zero);
+            Logger.LogCategory(string.Format("Pen {0}: install of {1} returned {2}", Config.PenID, Config.BundleFile, res), "AppInstall");
+
+            if (res == AppInstallAPI.InsResCode.LS_INS_SUCCESS || res == AppInstallAPI.InsResCode.LS_INS_NOT_INSTALL)
             {
-                if (Config.AllowMasterReset)
-                {
-                    EnterStage(ProcessState.MasterReset);
-                    PenAPI.MasterReset(Handle);
-                }
-
-                AppInstallAPI.PenUpdateCfg cfg = new AppInstallAPI.PenUpdateCfg();
-                if (Config.AllowDFU) cfg.installModes |= (int)AppInstallAPI.InsInstallMode.InsMode_InstallFirmware;
-                if (Config.AllowInstallApps) cfg.installModes |= (int)AppInstallAPI.InsInstallMode.InsMode_InstallApps;
-                if (Config.ForceInstall) cfg.installModes |= (int)AppInstallAPI.InsInstallMode.InsMode_ForceInstall;
-
-                EnterStage(ProcessState.AppInstallRunning);
-                PenHandle handle = Handle;
-                AppInstallAPI.InsResCode res = AppInstallAPI.insStartInstallFile(ref handle, Config.BundleFile, cfg, m_ProgressCallback, IntPtr.Zero);
-                Logger.LogCategory(string.Format("Pen {0}: install of {1} returned {2}", Config.PenID, Config.BundleFile, res), "AppInstall");
-
-                if (res == AppInstallAPI.InsResCode.LS_INS_SUCCESS || res == AppInstallAPI.InsResCode.LS_INS_NOT_INSTALL)
-                {
-                    State = ProcessState.AppInstallDone;
-                    State = ProcessState.Finished;
-                }
-                else
-                {
-                    Fail(res.ToString());
-                }
+                State = ProcessState.AppInstallDone;
+                EndStep(ProcessState.Finished);
             }
-            catch (Exception e)
+            else
             {
-                Fail(e.Message);
+                Fail(res.ToString());
             }
         }
 

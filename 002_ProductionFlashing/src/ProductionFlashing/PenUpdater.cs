@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Threading;
 
 using Quabenor.DesktopSDK.PenComm;
 using Quabenor.DesktopSDK.PenComm.Interop;
@@ -15,7 +16,7 @@ namespace ProductionFlashing
     /// <summary>
     /// Takes one pen through the Advanced-mode stages: DFU (switch, download), master reset,
     /// install of the apps folders, verification. Each attach event calls Update, which starts the
-    /// stage the pen was waiting for; the long work runs on a thread of FlashingUtil.KickoffNextStep.
+    /// step the pen was waiting for on a thread of its own.
     /// </summary>
     /// <remarks>
     /// Only Update and the state changes lock the updater, and none of them takes FlashingUtil.Pens,
@@ -33,9 +34,8 @@ namespace ProductionFlashing
         private DateTime m_dtStateTime = DateTime.Now;
         private string m_sErrorReason = "";
         private volatile bool m_bAbort = false;
-        // Set when a step has been handed to KickoffNextStep; the Update call that takes it runs
-        // the step.
-        private bool m_bKicked = false;
+        // Set while a step thread runs; changed only under the updater's lock.
+        private bool m_bStepRunning = false;
 
         public PenUpdater(PenHandle penHandle, UpdaterCfg config)
         {
@@ -116,51 +116,61 @@ namespace ProductionFlashing
         #region Steps
 
         /// <summary>
-        /// Called on each attach of the pen and on the kicked-off thread. An attach starts the
-        /// stage the pen waits for (Ready, DFUDetached, DFUDownloaded); one in any other state is
-        /// ignored, since a step is then under way.
+        /// Called on each attach of the pen. In a state that waits for the pen (Ready, DFUDetached,
+        /// DFUDownloaded) it starts the next step on a thread of its own; otherwise a step is under
+        /// way or the pen is not yet back, and the attach is ignored.
         /// </summary>
-        public virtual void Update(PenHandle penHandle)
+        /// <remarks>
+        /// FlashingUtil.KickoffNextStep is not used: it calls Update again, and such a call can't
+        /// be told from an attach that comes at the same time (the replay of known pens on a start
+        /// does this), which would then run the step on the event thread.
+        /// </remarks>
+        public void Update(PenHandle penHandle)
         {
-            if (!TakeStep(penHandle))
+            lock (this)
             {
-                return;
+                Handle = penHandle;
+                if (m_bStepRunning || !WaitsFor(penHandle))
+                {
+                    Logger.LogCategory(string.Format("Pen {0} attached in state {1}; no step started.", Config.PenID, State), "PenUpdater");
+                    return;
+                }
+                if (State == ProcessState.None || State == ProcessState.Ready)
+                {
+                    State = ProcessState.Init;
+                }
+                Logger.LogCategory(string.Format("Pen {0}: step from {1} started", Config.PenID, State), "PenUpdater");
+                m_bStepRunning = true;
+                new Thread(RunStep).Start();
             }
+        }
 
+        /// <summary>
+        /// Whether the state waits for this attach: the first one, the pen back in DFU mode after
+        /// DFUDetached, or back in normal mode after DFUDownloaded (a replayed attach of the pen
+        /// in its old mode starts nothing).
+        /// </summary>
+        private bool WaitsFor(PenHandle penHandle)
+        {
+            switch (State)
+            {
+                case ProcessState.None:
+                case ProcessState.Ready:
+                    return true;
+                case ProcessState.DFUDetached:
+                    return PenAPI.GetPenState(penHandle) == PenAPI.PenStateTypes.PenStateUndocked;
+                case ProcessState.DFUDownloaded:
+                    return PenAPI.GetPenState(penHandle) == PenAPI.PenStateTypes.PenStateConnected;
+                default:
+                    return false;
+            }
+        }
+
+        private void RunStep()
+        {
             try
             {
-                switch (State)
-                {
-                    case ProcessState.Init:
-                        if (Config.AllowDFU)
-                        {
-                            // Checked before the pen leaves normal mode, so a missing file
-                            // doesn't leave it waiting in DFU.
-                            if (!File.Exists(Config.FirmwareFile))
-                            {
-                                throw new FileNotFoundException("Firmware file not found: " + Config.FirmwareFile);
-                            }
-                            EnterStage(ProcessState.DFUDetaching);
-                            PenAPI.EnterDfuMode(Handle);
-                            // The pen re-attaches in DFU mode with ID 0; FindUpdaterForAttachedPen
-                            // finds this updater by its type in this state.
-                            State = ProcessState.DFUDetached;
-                        }
-                        else
-                        {
-                            InstallSteps();
-                        }
-                        break;
-                    case ProcessState.DFUDownloading:
-                        EnterStage(ProcessState.DFUDownloading);
-                        PenAPI.DfuDownload(Handle, Config.FirmwareFile);
-                        // The pen reboots and re-attaches with its ID.
-                        State = ProcessState.DFUDownloaded;
-                        break;
-                    case ProcessState.DFUDownloaded:
-                        InstallSteps();
-                        break;
-                }
+                Step();
             }
             catch (Exception e)
             {
@@ -169,40 +179,41 @@ namespace ProductionFlashing
         }
 
         /// <summary>
-        /// Returns true for the call that runs a kicked-off step. For an attach it moves the pen
-        /// to its next stage and kicks the step off, then returns false.
+        /// The step that follows the current state; it ends in EndStep (a state that waits for the
+        /// pen, or Finished) or throws.
         /// </summary>
-        protected bool TakeStep(PenHandle penHandle)
+        protected virtual void Step()
         {
-            lock (this)
+            switch (State)
             {
-                Handle = penHandle;
-                if (m_bKicked)
-                {
-                    m_bKicked = false;
-                    return true;
-                }
-
-                switch (State)
-                {
-                    case ProcessState.None:
-                    case ProcessState.Ready:
-                        State = ProcessState.Init;
+                case ProcessState.Init:
+                    if (!Config.AllowDFU)
+                    {
+                        InstallSteps();
                         break;
-                    case ProcessState.DFUDetached:
-                        State = ProcessState.DFUDownloading;
-                        break;
-                    case ProcessState.DFUDownloaded:
-                        break;
-                    default:
-                        Logger.LogCategory(string.Format("Pen {0} attached in state {1}; no step started.", Config.PenID, State), "PenUpdater");
-                        return false;
-                }
-                Logger.LogCategory(string.Format("Pen {0}: {1}", Config.PenID, ProcessStateString), "PenUpdater");
-                m_bKicked = true;
-                FlashingUtil.KickoffNextStep(this);
+                    }
+                    // Checked before the pen leaves normal mode, so a missing file doesn't leave
+                    // it waiting in DFU.
+                    if (!File.Exists(Config.FirmwareFile))
+                    {
+                        throw new FileNotFoundException("Firmware file not found: " + Config.FirmwareFile);
+                    }
+                    EnterStage(ProcessState.DFUDetaching);
+                    PenAPI.EnterDfuMode(Handle);
+                    // The pen re-attaches in DFU mode with ID 0; FindUpdaterForAttachedPen finds
+                    // this updater by its type in this state.
+                    EndStep(ProcessState.DFUDetached);
+                    break;
+                case ProcessState.DFUDetached:
+                    EnterStage(ProcessState.DFUDownloading);
+                    PenAPI.DfuDownload(Handle, Config.FirmwareFile);
+                    // The pen reboots and re-attaches with its ID.
+                    EndStep(ProcessState.DFUDownloaded);
+                    break;
+                case ProcessState.DFUDownloaded:
+                    InstallSteps();
+                    break;
             }
-            return false;
         }
 
         /// <summary>
@@ -250,7 +261,7 @@ namespace ProductionFlashing
                 }
             }
 
-            EnterStage(ProcessState.Finished);
+            EndStep(ProcessState.Finished);
             Logger.LogCategory(string.Format("Pen {0} finished.", Config.PenID), "PenUpdater");
         }
 
@@ -267,6 +278,18 @@ namespace ProductionFlashing
         }
 
         /// <summary>
+        /// Ends the running step in the given state, so the next attach can start the next one.
+        /// </summary>
+        protected void EndStep(ProcessState state)
+        {
+            lock (this)
+            {
+                State = state;
+                m_bStepRunning = false;
+            }
+        }
+
+        /// <summary>
         /// Ends the update with its reason in the pen's row and in the log.
         /// </summary>
         protected void Fail(string reason)
@@ -275,7 +298,7 @@ namespace ProductionFlashing
             {
                 m_sErrorReason = reason;
                 Error = true;
-                State = ProcessState.Error;
+                EndStep(ProcessState.Error);
             }
             Logger.LogCategory(string.Format("Pen {0} failed: {1}", Config.PenID, reason), "PenUpdater");
         }
