@@ -51,7 +51,7 @@ namespace ProductionFlashing.Tests
             return pen;
         }
 
-        public string File_(string name, byte[] data)
+        public string Write(string name, byte[] data)
         {
             string path = Path.Combine(Directory.CreateDirectory(Path.Combine(Dir, Path.GetDirectoryName(name))).FullName, Path.GetFileName(name));
             File.WriteAllBytes(path, data);
@@ -142,11 +142,11 @@ namespace ProductionFlashing.Tests
             {
                 List<PenResourceInfo> infos = st.Advanced();
                 byte[] fw = PenStation.Dfu("2.1.0");
-                infos[0].FirmwareFile = st.File_("fw/pulse.dfu", fw);
-                infos[0].AppFolder = Path.GetDirectoryName(st.File_("apps/a.jar", PenStation.Jar("a.A")));
-                st.File_("apps/b.jar", PenStation.Jar("b.B"));
+                infos[0].FirmwareFile = st.Write("fw/pulse.dfu", fw);
+                infos[0].AppFolder = Path.GetDirectoryName(st.Write("apps/a.jar", PenStation.Jar("a.A")));
+                st.Write("apps/b.jar", PenStation.Jar("b.B"));
                 ((IPenAppInfoCtrl)Helpers.Find(st.Form, "penAppInfo_Advanced")).CommonAppsFolder =
-                    Path.GetDirectoryName(st.File_("common/c.jar", PenStation.Jar("c.C")));
+                    Path.GetDirectoryName(st.Write("common/c.jar", PenStation.Jar("c.C")));
                 ((CheckBox)Helpers.Find(st.Form, "MasterResetCheckbox")).Checked = true;
                 string pen = st.Dock(81, 8101, 1, "old.jar");
 
@@ -168,8 +168,8 @@ namespace ProductionFlashing.Tests
         {
             using (PenStation st = new PenStation())
             {
-                string apps = Path.GetDirectoryName(st.File_("apps/a.jar", PenStation.Jar("a.A")));
-                string fw = st.File_("fw/pulse.dfu", PenStation.Dfu("2.1.0"));
+                string apps = Path.GetDirectoryName(st.Write("apps/a.jar", PenStation.Jar("a.A")));
+                string fw = st.Write("fw/pulse.dfu", PenStation.Dfu("2.1.0"));
                 string noDfu = st.Dock(71, 7101, 1, "old.jar");
                 string missing = st.Dock(72, 7201, 1, "old.jar");
                 string noApps = st.Dock(73, 7301, 1, "old.jar");
@@ -213,9 +213,9 @@ namespace ProductionFlashing.Tests
             {
                 List<PenResourceInfo> infos = st.Advanced();
                 byte[] pulseFw = PenStation.Dfu("2.1.0"), chamFw = PenStation.Dfu("3.0.1");
-                infos[0].FirmwareFile = st.File_("fw/pulse.dfu", pulseFw);
-                infos[1].FirmwareFile = st.File_("fw/cham.dfu", chamFw);
-                infos[2].FirmwareFile = st.File_("fw/beetle.dfu", pulseFw);
+                infos[0].FirmwareFile = st.Write("fw/pulse.dfu", pulseFw);
+                infos[1].FirmwareFile = st.Write("fw/cham.dfu", chamFw);
+                infos[2].FirmwareFile = st.Write("fw/beetle.dfu", pulseFw);
                 File.Move(infos[2].FirmwareFile, infos[2].FirmwareFile + ".away");
                 foreach (PenResourceInfo info in infos) info.AllowInstallApps = false;
                 infos[3].Enable = false;
