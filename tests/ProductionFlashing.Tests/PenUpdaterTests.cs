@@ -125,6 +125,7 @@ namespace ProductionFlashing.Tests
                 Click();
             }
             lock (FlashingUtil.Pens) FlashingUtil.Pens.Clear();
+            MainForm.m_attachedCallback = MainForm.m_detachedCallback = null;
             Form.Dispose();
             Directory.Delete(Dir, true);
             // Lets the stand-in see the pens leave before the next test docks its own.
