@@ -10,16 +10,6 @@ namespace ProductionFlashing.Tests
 {
     public class AdvancedTabTests
     {
-        /// <summary>
-        /// A MainForm with no config.xml and no last-run settings: every pen enabled, both boxes
-        /// checked.
-        /// </summary>
-        static MainForm NewMainForm()
-        {
-            Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(@"Software\Quabenor\FlashingTools", false);
-            return new MainForm();
-        }
-
         static List<PenResourceControl> Rows(PenAppInfoControl_Advanced advanced)
         {
             List<PenResourceControl> rows = new List<PenResourceControl>();
@@ -30,38 +20,16 @@ namespace ProductionFlashing.Tests
             return rows;
         }
 
-        static string TempFolder()
-        {
-            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            Directory.CreateDirectory(folder);
-            return folder;
-        }
-
-        /// <summary>
-        /// The smallest firmware with a $VER table: the pointer at offset 8 (the string base) is 0,
-        /// the version string pointer at offset 16 points at "1.2.3", every other pointer is 0.
-        /// </summary>
-        static void WriteDfu(string file)
-        {
-            byte[] dfu = new byte[54];
-            Encoding.ASCII.GetBytes("$VER").CopyTo(dfu, 0);
-            dfu[16] = 48;
-            Encoding.ASCII.GetBytes("1.2.3").CopyTo(dfu, 48);
-            File.WriteAllBytes(file, dfu);
-        }
-
         [Fact]
         public void PulseWithFirmwareAndAppsAloneMakesTheAdvancedTabReady()
         {
-            string folder = TempFolder();
+            string folder = Helpers.NewFolder();
             string dfu = Path.Combine(folder, "pulse.dfu");
-            WriteDfu(dfu);
-            using (MainForm form = NewMainForm())
+            Helpers.WriteDfu(dfu, "1.2.3");
+            Helpers.ClearLastInfo();
+            using (MainForm form = new MainForm())
             {
-                TabControl tabs = (TabControl)Helpers.Find(form, "tabCtrlFWAPP");
-                // With no window handle the tab control raises no Selected event itself.
-                tabs.SelectedIndex = 1;
-                Helpers.Call(form, "tabCtrlFWAPP_Selected", tabs, new TabControlEventArgs(tabs.TabPages[1], 1, TabControlAction.Selected));
+                Helpers.SelectTab(form, 1);
                 List<PenResourceControl> rows = Rows((PenAppInfoControl_Advanced)Helpers.Find(form, "penAppInfo_Advanced"));
                 Assert.Equal(5, rows.Count);
 
@@ -98,7 +66,7 @@ namespace ProductionFlashing.Tests
 
                 // Apps wanted: pulse has its folder, beetle (enabled) has none.
                 advanced.AllowApp = true;
-                infos[0].AppFolder = TempFolder();
+                infos[0].AppFolder = Helpers.NewFolder();
                 rows[1].IsEnabled = true;
                 Assert.False(advanced.Ready);
                 rows[1].IsEnabled = false;
@@ -109,20 +77,21 @@ namespace ProductionFlashing.Tests
         [Fact]
         public void DroppedFolderFillsThePensAndTheCommonApps()
         {
-            string root = TempFolder();
+            string root = Helpers.NewFolder();
             Directory.CreateDirectory(Path.Combine(root, "target", "Production"));
-            WriteDfu(Path.Combine(root, "target", "Production", "pulse.dfu"));
+            Helpers.WriteDfu(Path.Combine(root, "target", "Production", "pulse.dfu"), "1.2.3");
             foreach (string name in new[] { "pulse", "vector", "common" })
             {
                 Directory.CreateDirectory(Path.Combine(root, "Apps", name));
             }
-            using (MainForm form = NewMainForm())
+            Helpers.ClearLastInfo();
+            using (MainForm form = new MainForm())
             {
                 PenAppInfoControl_Advanced advanced = (PenAppInfoControl_Advanced)Helpers.Find(form, "penAppInfo_Advanced");
                 List<PenResourceControl> rows = Rows(advanced);
 
                 // A folder without that layout changes nothing.
-                Drop(advanced, TempFolder());
+                Drop(advanced, Helpers.NewFolder());
                 Assert.Equal("", advanced.CommonAppsFolder);
                 Assert.Equal("", ((TextBox)Helpers.Find(rows[0], "txtFirmware")).Text);
 

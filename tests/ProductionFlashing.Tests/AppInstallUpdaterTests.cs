@@ -13,8 +13,7 @@ namespace ProductionFlashing.Tests
     public class AppInstallUpdaterTests
     {
         /// <summary>
-        /// Bundle tab with a bundle for pulse and master reset checked. The bundle's own loading is
-        /// not this test's business, so once the tab is done with it only pulse is enabled.
+        /// Bundle tab with a bundle for pulse, loaded, and master reset checked.
         /// </summary>
         static string BundleFor(PenStation st)
         {
@@ -26,14 +25,13 @@ namespace ProductionFlashing.Tests
                         + "<PenTypeList><int>1</int></PenTypeList><FileList><UpdateFile><FileName>Files/pulse.dfu</FileName>"
                         + "<FileType>Firmware</FileType></UpdateFile></FileList></UpdateGroup></GroupList></UpdateInfo>");
                 using (Stream s = zip.CreateEntry("Files/pulse.dfu").Open())
-                    s.Write(PenStation.Dfu("2.1.0"), 0, PenStation.Dfu("2.1.0").Length);
+                    s.Write(Helpers.Dfu("2.1.0"), 0, Helpers.Dfu("2.1.0").Length);
             }
             PenAppInfoControl_Bundles tab = (PenAppInfoControl_Bundles)Helpers.Find(st.Form, "penAppInfo_Bundles");
             tab.BundlePath = bundle;
             Thread load = (Thread)Helpers.Find(tab, "extractThread");
             PenStation.WaitFor(() => load == null || !load.IsAlive, "the bundle to load");
-            List<PenResourceInfo> infos = (List<PenResourceInfo>)Helpers.Find(st.Form, "penResourceInfosBundle");
-            foreach (PenResourceInfo info in infos) info.Enable = info.FullName == "pulse";
+            Assert.True(tab.Ready);
             ((CheckBox)Helpers.Find(st.Form, "MasterResetCheckbox")).Checked = true;
             return bundle;
         }

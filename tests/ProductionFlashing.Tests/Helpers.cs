@@ -52,10 +52,10 @@ namespace ProductionFlashing.Tests
         }
 
         /// <summary>
-        /// Writes a firmware file whose $VER table gives the version, date, branch (version guid)
-        /// and build number.
+        /// A firmware file whose $VER table gives the version, date, branch (version guid) and
+        /// build number.
         /// </summary>
-        public static string WriteDfu(string path, string version, string date = "2026/12/01", string branch = "main", string build = "45")
+        public static byte[] Dfu(string version, string date = "2026/12/01", string branch = "main", string build = "45")
         {
             List<byte> data = new List<byte>(new byte[16]);
             int verStart = data.Count;
@@ -75,32 +75,28 @@ namespace ProductionFlashing.Tests
                 }
             }
             data.AddRange(text);
-            File.WriteAllBytes(path, data.ToArray());
+            return data.ToArray();
+        }
+
+        public static string WriteDfu(string path, string version, string date = "2026/12/01", string branch = "main", string build = "45")
+        {
+            File.WriteAllBytes(path, Dfu(version, date, branch, build));
             return path;
+        }
+
+        /// <summary>
+        /// Selects a tab as a click does; a form never shown raises no Selected event itself.
+        /// </summary>
+        public static void SelectTab(MainForm form, int index)
+        {
+            TabControl tabs = (TabControl)Find(form, "tabCtrlFWAPP");
+            tabs.SelectedIndex = index;
+            Call(form, "tabCtrlFWAPP_Selected", tabs, new TabControlEventArgs(tabs.TabPages[index], index, TabControlAction.Selected));
         }
 
         static void AddInt(List<byte> data, int value)
         {
             data.AddRange(BitConverter.GetBytes(value));
-        }
-
-        /// <summary>
-        /// Runs a check now and then until it holds or the time is up, letting the form's
-        /// events run meanwhile.
-        /// </summary>
-        public static bool WaitFor(Func<bool> condition, int seconds = 30)
-        {
-            DateTime end = DateTime.Now.AddSeconds(seconds);
-            while (!condition())
-            {
-                if (DateTime.Now > end)
-                {
-                    return false;
-                }
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(50);
-            }
-            return true;
         }
     }
 }

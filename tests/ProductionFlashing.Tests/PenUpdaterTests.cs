@@ -13,127 +13,6 @@ using Xunit;
 
 namespace ProductionFlashing.Tests
 {
-    /// <summary>
-    /// A MainForm on a temp pens folder, started and stopped as the status button does; Dispose
-    /// always leaves listening stopped and the pen list empty.
-    /// </summary>
-    sealed class PenStation : IDisposable
-    {
-        public readonly string Dir = Path.Combine(Path.GetTempPath(), "pf-upd-" + Path.GetRandomFileName());
-        public readonly string Pens;
-        public readonly MainForm Form;
-
-        public PenStation()
-        {
-            Pens = Directory.CreateDirectory(Path.Combine(Dir, "pens")).FullName;
-            Environment.SetEnvironmentVariable("SMARTPENS_DIR", Pens);
-            Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(@"Software\Quabenor\FlashingTools", false);
-            // The pen callbacks are kept for the process and bound to the form that made them; this
-            // form makes its own.
-            MainForm.m_attachedCallback = MainForm.m_detachedCallback = null;
-            Form = new MainForm();
-        }
-
-        public List<PenResourceInfo> Advanced()
-        {
-            TabControl tabs = (TabControl)Helpers.Find(Form, "tabCtrlFWAPP");
-            tabs.SelectedIndex = 1;
-            // A form never shown raises no Selected event, so the click's handler is called as the tab control would.
-            Helpers.Call(Form, "tabCtrlFWAPP_Selected", tabs, new TabControlEventArgs(tabs.TabPages[1], 1, TabControlAction.Selected));
-            return (List<PenResourceInfo>)Helpers.Find(Form, "penResourceInfosAdvanced");
-        }
-
-        public string Dock(int handle, int id, int type, params string[] apps)
-        {
-            string pen = Directory.CreateDirectory(Path.Combine(Pens, handle.ToString(), "apps")).Parent.FullName;
-            foreach (string app in apps) File.WriteAllText(Path.Combine(pen, "apps", app), "old");
-            File.WriteAllText(Path.Combine(pen, "pen.txt"), string.Format("id={0}\ntype={1}\nmode=normal\nfirmware=1.0.0\n", id, type));
-            return pen;
-        }
-
-        public string Write(string name, byte[] data)
-        {
-            string path = Path.Combine(Directory.CreateDirectory(Path.Combine(Dir, Path.GetDirectoryName(name))).FullName, Path.GetFileName(name));
-            File.WriteAllBytes(path, data);
-            return path;
-        }
-
-        /// <summary>
-        /// The smallest firmware that DFUVersionHelper reads a version from: "$VER", the string
-        /// base address 1 at offset 8, the version string pointer at offset 16, the string at 48.
-        /// </summary>
-        public static byte[] Dfu(string version)
-        {
-            byte[] fw = new byte[49 + version.Length];
-            Encoding.ASCII.GetBytes("$VER").CopyTo(fw, 0);
-            fw[8] = 1;
-            fw[16] = 49;
-            Encoding.ASCII.GetBytes(version).CopyTo(fw, 48);
-            return fw;
-        }
-
-        public static byte[] Jar(string penletClass)
-        {
-            MemoryStream stream = new MemoryStream();
-            using (ZipArchive zip = new ZipArchive(stream, ZipArchiveMode.Create))
-            using (StreamWriter w = new StreamWriter(zip.CreateEntry("META-INF/MANIFEST.MF").Open()))
-                w.Write("Penlet-Version: 1.0\r\nPenlet-Class: " + penletClass + "\r\n");
-            return stream.ToArray();
-        }
-
-        public void Click()
-        {
-            Helpers.Call(Form, "FlashingStatusButton_Click", null, EventArgs.Empty);
-        }
-
-        public static IPenUpdater[] Updaters()
-        {
-            lock (FlashingUtil.Pens) return FlashingUtil.Pens.ToArray();
-        }
-
-        public static void WaitFor(Func<bool> condition, string what, int seconds = 60)
-        {
-            DateTime end = DateTime.Now.AddSeconds(seconds);
-            while (!condition())
-            {
-                Assert.True(DateTime.Now < end, "timed out waiting for " + what + ": " + string.Join(" | ", Updaters().Select(u => u.ToString())));
-                Application.DoEvents();
-                Thread.Sleep(50);
-            }
-        }
-
-        public static IPenUpdater WaitForEnd(ulong penId)
-        {
-            IPenUpdater u = null;
-            WaitFor(() => (u = Updaters().FirstOrDefault(p => p.Config.PenID == penId)) != null
-                && (u.State == ProcessState.Finished || u.State == ProcessState.Error), "pen " + penId);
-            return u;
-        }
-
-        public static Smartpens Smartpens
-        {
-            get { return (Smartpens)typeof(MainForm).GetField("m_Smartpens", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null); }
-        }
-
-        public void Dispose()
-        {
-            if ((bool)Helpers.Find(Form, "m_fRunning"))
-            {
-                // No pen is busy any more, so the stop shows no abort prompt.
-                foreach (IPenUpdater u in Updaters()) u.Abort();
-                lock (FlashingUtil.Pens) FlashingUtil.Pens.Clear();
-                Click();
-            }
-            lock (FlashingUtil.Pens) FlashingUtil.Pens.Clear();
-            MainForm.m_attachedCallback = MainForm.m_detachedCallback = null;
-            Form.Dispose();
-            Directory.Delete(Dir, true);
-            // Lets the stand-in see the pens leave before the next test docks its own.
-            Smartpens pens = Smartpens;
-            for (int i = 0; i < 100 && pens != null && pens.Pens.Count > 0; i++) Thread.Sleep(50);
-        }
-    }
-
     public class PenUpdaterTests
     {
         [Fact]
@@ -142,7 +21,7 @@ namespace ProductionFlashing.Tests
             using (PenStation st = new PenStation())
             {
                 List<PenResourceInfo> infos = st.Advanced();
-                byte[] fw = PenStation.Dfu("2.1.0");
+                byte[] fw = Helpers.Dfu("2.1.0");
                 infos[0].FirmwareFile = st.Write("fw/pulse.dfu", fw);
                 infos[0].AppFolder = Path.GetDirectoryName(st.Write("apps/a.jar", PenStation.Jar("a.A")));
                 st.Write("apps/b.jar", PenStation.Jar("b.B"));
@@ -170,7 +49,7 @@ namespace ProductionFlashing.Tests
             using (PenStation st = new PenStation())
             {
                 string apps = Path.GetDirectoryName(st.Write("apps/a.jar", PenStation.Jar("a.A")));
-                string fw = st.Write("fw/pulse.dfu", PenStation.Dfu("2.1.0"));
+                string fw = st.Write("fw/pulse.dfu", Helpers.Dfu("2.1.0"));
                 string noDfu = st.Dock(71, 7101, 1, "old.jar");
                 string missing = st.Dock(72, 7201, 1, "old.jar");
                 string noApps = st.Dock(73, 7301, 1, "old.jar");
@@ -213,7 +92,7 @@ namespace ProductionFlashing.Tests
             using (PenStation st = new PenStation())
             {
                 List<PenResourceInfo> infos = st.Advanced();
-                byte[] pulseFw = PenStation.Dfu("2.1.0"), chamFw = PenStation.Dfu("3.0.1");
+                byte[] pulseFw = Helpers.Dfu("2.1.0"), chamFw = Helpers.Dfu("3.0.1");
                 infos[0].FirmwareFile = st.Write("fw/pulse.dfu", pulseFw);
                 infos[1].FirmwareFile = st.Write("fw/cham.dfu", chamFw);
                 infos[2].FirmwareFile = st.Write("fw/beetle.dfu", pulseFw);

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
@@ -11,24 +10,22 @@ namespace ProductionFlashing.Tests
         [Fact]
         public void TheSettingsInForceWhenListeningStartsComeBackAtTheNextStart()
         {
-            Helpers.ClearLastInfo();
-            Environment.SetEnvironmentVariable("SMARTPENS_DIR", Helpers.NewFolder());
             string folder = Helpers.NewFolder();
             string dfu = Helpers.WriteDfu(Path.Combine(folder, "pulse.dfu"), "1.2.3");
-            using (MainForm form = new MainForm())
+            using (PenStation st = new PenStation())
             {
-                List<PenResourceInfo> pens = (List<PenResourceInfo>)Helpers.Find(form, "penResourceInfosAdvanced");
+                List<PenResourceInfo> pens = (List<PenResourceInfo>)Helpers.Find(st.Form, "penResourceInfosAdvanced");
                 pens[0].FirmwareFile = dfu;
                 pens[0].AppFolder = folder;
                 pens[1].Enable = false;
-                ((PenAppInfoControl_Advanced)Helpers.Find(form, "penAppInfo_Advanced")).CommonAppsFolder = "common";
-                PenAppInfoControl_Bundles bundles = (PenAppInfoControl_Bundles)Helpers.Find(form, "penAppInfo_Bundles");
+                ((PenAppInfoControl_Advanced)Helpers.Find(st.Form, "penAppInfo_Advanced")).CommonAppsFolder = "common";
+                PenAppInfoControl_Bundles bundles = (PenAppInfoControl_Bundles)Helpers.Find(st.Form, "penAppInfo_Bundles");
                 bundles.BundlePath = "factory.bnd";
                 bundles.AllowApp = false;
-                ((CheckBox)Helpers.Find(form, "MasterResetCheckbox")).Checked = true;
+                ((CheckBox)Helpers.Find(st.Form, "MasterResetCheckbox")).Checked = true;
 
-                Helpers.Call(form, "FlashingStatusButton_Click", null, EventArgs.Empty);
-                Helpers.Call(form, "FlashingStatusButton_Click", null, EventArgs.Empty);
+                st.Click();
+                st.Click();
             }
 
             using (MainForm form = new MainForm())

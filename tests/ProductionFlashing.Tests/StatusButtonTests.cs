@@ -33,7 +33,7 @@ namespace ProductionFlashing.Tests
                 PenAppInfoControl_Advanced advanced = (PenAppInfoControl_Advanced)Helpers.Find(form, "penAppInfo_Advanced");
                 advanced.AllowFirmware = false;
                 advanced.AllowApp = false;
-                TabSwitchTests.Select(form, 1);
+                Helpers.SelectTab(form, 1);
                 ((CheckBox)Helpers.Find(form, "MasterResetCheckbox")).Checked = true;
                 Assert.Equal("Ready (Click to start listening for pens)", button.Text);
                 Assert.True(button.Enabled);

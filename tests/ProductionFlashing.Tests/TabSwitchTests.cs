@@ -5,12 +5,6 @@ namespace ProductionFlashing.Tests
 {
     public class TabSwitchTests
     {
-        public static void Select(MainForm form, int index)
-        {
-            TabControl tabs = (TabControl)Helpers.Find(form, "tabCtrlFWAPP");
-            Helpers.Call(form, "tabCtrlFWAPP_Selected", tabs, new TabControlEventArgs(tabs.TabPages[index], index, TabControlAction.Selected));
-        }
-
         [Fact]
         public void TheTabThatTakesOverSyncsAndResetsTheOthersChangeFlag()
         {
@@ -21,12 +15,12 @@ namespace ProductionFlashing.Tests
                 PenAppInfoControl_Advanced advanced = (PenAppInfoControl_Advanced)Helpers.Find(form, "penAppInfo_Advanced");
                 Assert.True(bundles.InfoChange && advanced.InfoChange);
 
-                Select(form, 1);
+                Helpers.SelectTab(form, 1);
                 Assert.Same(advanced, Helpers.Find(form, "penAppInfoCtrl"));
                 Assert.False(bundles.InfoChange);
                 Assert.True(advanced.InfoChange);
 
-                Select(form, 0);
+                Helpers.SelectTab(form, 0);
                 Assert.Same(bundles, Helpers.Find(form, "penAppInfoCtrl"));
                 Assert.False(advanced.InfoChange);
             }
