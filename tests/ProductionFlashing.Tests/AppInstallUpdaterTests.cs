@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
-using System.Text;
-using System.Threading;
 using System.Windows.Forms;
 using ProductionFlashing;
 using Xunit;
@@ -13,24 +10,13 @@ namespace ProductionFlashing.Tests
     public class AppInstallUpdaterTests
     {
         /// <summary>
-        /// Bundle tab with a bundle for pulse, loaded, and master reset checked.
+        /// Bundle tab with a bundle for pulse and chameleon, loaded, and master reset checked.
         /// </summary>
         static string BundleFor(PenStation st)
         {
-            string bundle = Path.Combine(st.Dir, "pulse.bnd");
-            using (ZipArchive zip = new ZipArchive(File.Create(bundle), ZipArchiveMode.Create))
-            {
-                using (StreamWriter w = new StreamWriter(zip.CreateEntry("update.xml").Open()))
-                    w.Write("<UpdateInfo><Description>pulse</Description><GroupList><UpdateGroup><Folder>Files</Folder>"
-                        + "<PenTypeList><int>1</int></PenTypeList><FileList><UpdateFile><FileName>Files/pulse.dfu</FileName>"
-                        + "<FileType>Firmware</FileType></UpdateFile></FileList></UpdateGroup></GroupList></UpdateInfo>");
-                using (Stream s = zip.CreateEntry("Files/pulse.dfu").Open())
-                    s.Write(Helpers.Dfu("2.1.0"), 0, Helpers.Dfu("2.1.0").Length);
-            }
+            string bundle = Helpers.WriteBundle(Path.Combine(st.Dir, "factory.bnd"));
             PenAppInfoControl_Bundles tab = (PenAppInfoControl_Bundles)Helpers.Find(st.Form, "penAppInfo_Bundles");
-            tab.BundlePath = bundle;
-            Thread load = (Thread)Helpers.Find(tab, "extractThread");
-            PenStation.WaitFor(() => load == null || !load.IsAlive, "the bundle to load");
+            Helpers.LoadBundle(tab, bundle);
             Assert.True(tab.Ready);
             ((CheckBox)Helpers.Find(st.Form, "MasterResetCheckbox")).Checked = true;
             return bundle;

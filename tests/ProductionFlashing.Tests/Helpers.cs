@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Reflection;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 
 namespace ProductionFlashing.Tests
@@ -82,6 +84,42 @@ namespace ProductionFlashing.Tests
         {
             File.WriteAllBytes(path, Dfu(version, date, branch, build));
             return path;
+        }
+
+        /// <summary>
+        /// A bundle for pulse (firmware 1.2.3, build 45) and chameleon (2.0.1, no build number).
+        /// </summary>
+        public static string WriteBundle(string path)
+        {
+            using (ZipArchive zip = new ZipArchive(File.Create(path), ZipArchiveMode.Create))
+            {
+                using (StreamWriter w = new StreamWriter(zip.CreateEntry("update.xml").Open()))
+                {
+                    w.Write("<UpdateInfo><Description>Factory 1.2</Description><GroupList>");
+                    foreach (string pen in new[] { "1 pulse", "2 cham" })
+                    {
+                        w.Write("<UpdateGroup><Folder>Files</Folder><PenTypeList><int>{0}</int></PenTypeList><FileList><UpdateFile>"
+                            + "<FileName>Files/{1}.dfu</FileName><FileType>Firmware</FileType></UpdateFile></FileList></UpdateGroup>", pen.Split(' ')[0], pen.Split(' ')[1]);
+                    }
+                    w.Write("</GroupList></UpdateInfo>");
+                }
+                using (BinaryWriter w = new BinaryWriter(zip.CreateEntry("Files/pulse.dfu").Open())) w.Write(Dfu("1.2.3", build: "45"));
+                using (BinaryWriter w = new BinaryWriter(zip.CreateEntry("Files/cham.dfu").Open())) w.Write(Dfu("2.0.1", build: ""));
+            }
+            return path;
+        }
+
+        /// <summary>
+        /// Types a bundle path into the Bundle tab and waits for the tab to load it.
+        /// </summary>
+        public static void LoadBundle(PenAppInfoControl_Bundles tab, string bundle)
+        {
+            ((TextBox)Find(tab, "txtBundle")).Text = bundle;
+            if (!((Thread)Find(tab, "extractThread")).Join(30000))
+            {
+                throw new TimeoutException("bundle load");
+            }
+            Application.DoEvents();
         }
 
         /// <summary>
