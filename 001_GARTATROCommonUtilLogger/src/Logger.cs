@@ -35,6 +35,7 @@ namespace GARTATRO.Common.Util.Logger
         internal static long _TruncateOffset = 256L * 1024L; // Max log file size - this = text left after truncation
         private static bool firstTime = true;
         private static StreamWriter logStream;
+        private static string logStreamFile;
         private static object _lock = new object();
 
         #endregion Member Variables
@@ -185,7 +186,7 @@ namespace GARTATRO.Common.Util.Logger
             string str;
             string tmpCategory = category;
             if (tmpCategory.Length > MAXCATEGORYLENGTH)
-                tmpCategory = tmpCategory.Substring(0, MAXCATEGORYLENGTH - 1);
+                tmpCategory = tmpCategory.Substring(0, MAXCATEGORYLENGTH);
             if (tmpCategory.Length < MAXCATEGORYLENGTH)
                 tmpCategory = tmpCategory.PadRight(MAXCATEGORYLENGTH);
 
@@ -208,6 +209,9 @@ namespace GARTATRO.Common.Util.Logger
             // from different threads are not interleaved.
             lock (_lock)
             {
+                // A message for another file than the open one closes the open one first.
+                if (logStream != null && logStreamFile != logFile)
+                    CloseLog();
 
                 // Truncate logfile if log size is reached.
                 if (fileStream != null)
@@ -228,9 +232,10 @@ namespace GARTATRO.Common.Util.Logger
                         fileStream = File.Open(logFile, FileMode.Append,
                             FileAccess.Write, FileShare.ReadWrite);
 
-                        // The writer is opened once and reused for later calls, even if a
-                        // different logFile is passed, until CloseLog resets it.
+                        // The writer is opened once and reused for later calls to the same
+                        // logFile, until CloseLog resets it.
                         logStream = new StreamWriter(fileStream);
+                        logStreamFile = logFile;
 
                     }
                     if (logStream == null) return;
@@ -253,13 +258,14 @@ namespace GARTATRO.Common.Util.Logger
                 }
 
                 // Timestamp format is [yyyyMMdd|HH:mm:ss], e.g. [20240105|07:03:09]. DateTime.Now
-                // is read separately for each part, so the parts can straddle a boundary.
+                // is read once, so every part tells the same moment.
+                DateTime now = DateTime.Now;
                 buf.Append("[");
-                buf.Append(DateTime.Now.Year.ToString());
-                buf.Append(DateTime.Now.Month.ToString().PadLeft(2, '0'));
-                buf.Append(DateTime.Now.Day.ToString().PadLeft(2, '0'));
+                buf.Append(now.Year.ToString());
+                buf.Append(now.Month.ToString().PadLeft(2, '0'));
+                buf.Append(now.Day.ToString().PadLeft(2, '0'));
                 buf.Append("|");
-                buf.Append(DateTime.Now.ToString(@"HH\:mm\:ss"));
+                buf.Append(now.ToString(@"HH\:mm\:ss"));
                 buf.Append("] ");
                 buf.Append(message);
 
@@ -278,16 +284,20 @@ namespace GARTATRO.Common.Util.Logger
 
         public static void CloseLog()
         {
-            if (logStream != null)
+            // The same lock as Log, so no message is being written while the writer closes.
+            lock (_lock)
             {
-                // Closing the writer also closes the underlying fileStream, so both references are
-                // cleared to force a reopen on the next Log.
-                logStream.Close();
-            }
+                if (logStream != null)
+                {
+                    // Closing the writer also closes the underlying fileStream, so both references
+                    // are cleared to force a reopen on the next Log.
+                    logStream.Close();
+                }
 
-            // Reset logstream to null
-            logStream = null;
-            fileStream = null;
+                // Reset logstream to null
+                logStream = null;
+                fileStream = null;
+            }
         }
 
     }
