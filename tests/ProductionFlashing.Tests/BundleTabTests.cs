@@ -27,6 +27,12 @@ namespace ProductionFlashing.Tests
                 Helpers.LoadBundle(tab, bad);
                 Assert.Equal("Invalid Bundle", ((Control)Helpers.Find(tab, "txtBundleDesc")).Text);
                 Assert.False(tab.Ready);
+
+                // A firmware file that the bundle names and doesn't hold fails the load too.
+                tab.AllowFirmware = false;
+                Helpers.LoadBundle(tab, Helpers.WriteBundle(Path.Combine(Helpers.NewFolder(), "short.bnd"), false));
+                Assert.Equal("Invalid Bundle", ((Control)Helpers.Find(tab, "txtBundleDesc")).Text);
+                Assert.False(tab.Ready);
             }
         }
     }

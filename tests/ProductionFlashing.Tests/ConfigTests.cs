@@ -15,7 +15,7 @@ namespace ProductionFlashing.Tests
     <BundleTab><BundleFile>missing.bnd</BundleFile><EnableFirmware>true</EnableFirmware><EnableApplications>false</EnableApplications></BundleTab>
     <AdvancedTab>
       <Options><EnableFirmware>true</EnableFirmware><EnableApplications>true</EnableApplications><CommonApps>common</CommonApps></Options>
-      <Pens><Pulse><Enable>true</Enable><Firmware>pulse.dfu</Firmware><Apps>pulse</Apps></Pulse></Pens>
+      <Pens><!-- one row a pen type --><Pulse><Enable>true</Enable><Firmware>pulse.dfu</Firmware><Apps>pulse</Apps></Pulse></Pens>
     </AdvancedTab>
   </FirmwareAndApplications>
 </Config>";

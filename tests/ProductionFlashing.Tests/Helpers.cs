@@ -87,9 +87,10 @@ namespace ProductionFlashing.Tests
         }
 
         /// <summary>
-        /// A bundle for pulse (firmware 1.2.3, build 45) and chameleon (2.0.1, no build number).
+        /// A bundle for pulse (firmware 1.2.3, build 45) and chameleon (2.0.1, no build number);
+        /// without chameleon's firmware file the bundle still names it.
         /// </summary>
-        public static string WriteBundle(string path)
+        public static string WriteBundle(string path, bool chameleonFirmware = true)
         {
             using (ZipArchive zip = new ZipArchive(File.Create(path), ZipArchiveMode.Create))
             {
@@ -104,7 +105,8 @@ namespace ProductionFlashing.Tests
                     w.Write("</GroupList></UpdateInfo>");
                 }
                 using (BinaryWriter w = new BinaryWriter(zip.CreateEntry("Files/pulse.dfu").Open())) w.Write(Dfu("1.2.3", build: "45"));
-                using (BinaryWriter w = new BinaryWriter(zip.CreateEntry("Files/cham.dfu").Open())) w.Write(Dfu("2.0.1", build: ""));
+                if (chameleonFirmware)
+                    using (BinaryWriter w = new BinaryWriter(zip.CreateEntry("Files/cham.dfu").Open())) w.Write(Dfu("2.0.1", build: ""));
             }
             return path;
         }

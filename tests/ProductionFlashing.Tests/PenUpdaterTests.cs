@@ -163,5 +163,15 @@ namespace ProductionFlashing.Tests
                 Assert.Equal(StatusState.Okay, us[1].CheckStatus());
             }
         }
+
+        [Fact]
+        public void ASearchThatKeepsFailingIsGivenUp()
+        {
+            // The pen service object is gone, as after the window closed while a pen stalled.
+            Smartpens gone = null;
+            Thread search = new Thread(() => FlashingUtil.DoFind(ref gone)) { IsBackground = true };
+            search.Start();
+            Assert.True(search.Join(5000));
+        }
     }
 }

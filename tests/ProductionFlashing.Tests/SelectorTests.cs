@@ -73,6 +73,8 @@ namespace ProductionFlashing.Tests
             }
 
             Assert.Equal(dfu, infos[0].FirmwareFile);
+            Assert.True(infos[0].FirmwareReady);
+            Assert.Equal("1.2.3", infos[0].FirmwareInfo.BuildVersion);
             Assert.Equal(Path.Combine(root, "Apps", "pulse"), FullPath(infos[0].AppFolder));
         }
     }

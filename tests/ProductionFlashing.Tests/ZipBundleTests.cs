@@ -81,14 +81,15 @@ namespace ProductionFlashing.Tests
         [Fact]
         public void ReadAppInfo_ReadsJarAndAfdPackages()
         {
+            // A jar's manifest ends its main section with a blank line, and its entry sections repeat keys.
             var jar = FlashingUtil.ReadAppInfo(MakeZip("app.jar",
-                ("META-INF/MANIFEST.MF", Manifest)));
+                ("META-INF/MANIFEST.MF", Manifest + "\r\nName: a.class\r\nSHA1-Digest: x\r\n\r\nName: b.class\r\nSHA1-Digest: y\r\n\r\n")));
             Assert.Equal("1.2", jar.Version);
             Assert.Equal("com.example.App", jar.Guid);
 
             var afd = FlashingUtil.ReadAppInfo(MakeZip("app.afd",
-                ("META-INF/MANIFEST.MF", Manifest), ("main.info", "guid: {5A1F3C2E-0B7D-4E59-9C61-2F8A4D0E7B13}\r\n")));
-            Assert.Equal("1.2", afd.Version);
+                ("META-INF/MANIFEST.MF", Manifest.Replace("1.2", "1.2 AFD: 4.5")), ("main.info", "guid: {5A1F3C2E-0B7D-4E59-9C61-2F8A4D0E7B13}\r\n")));
+            Assert.Equal("4.5", afd.Version);
             Assert.Equal("{5A1F3C2E-0B7D-4E59-9C61-2F8A4D0E7B13}", afd.Guid);
         }
 
@@ -113,6 +114,25 @@ namespace ProductionFlashing.Tests
             File.WriteAllBytes(zipPath, bytes);
             Assert.True(zip.Read(zipPath));
             Assert.Throws<InvalidCrcException>(() => zip.ExtractItem("a.dfu", new MemoryStream()));
+        }
+
+        [Fact]
+        public void LSZipLocalFileHeader_WritesAndReadsANonAsciiNameByItsByteLength()
+        {
+            LSZipLocalFileHeader header = new LSZipLocalFileHeader();
+            header.FileName = "Files/\u00e9t\u00e9.dfu";
+            header.FileNameLength = (ushort)Encoding.UTF8.GetByteCount(header.FileName);
+            header.ExtraField = new byte[] { 1, 2, 3, 4 };
+            header.ExtraFieldLength = 4;
+            MemoryStream stream = new MemoryStream();
+            Helpers.Call(header, "Write", new BinaryWriter(stream));
+            Assert.Equal(header.StructureSize, stream.Length);
+
+            stream.Position = 4;
+            LSZipLocalFileHeader read = new LSZipLocalFileHeader();
+            Assert.Equal(header.StructureSize - 4, read.Read(new BinaryReader(stream)));
+            Assert.Equal(header.FileName, read.FileName);
+            Assert.Equal(header.ExtraField, read.ExtraField);
         }
 
         private string MakeZip(string fileName, params (string Name, string Text)[] entries)

@@ -68,12 +68,11 @@ namespace ProductionFlashing
                 // look for the start of the version block, assuming that $VER is unique...
                 int count = 0;
                 int pos = 0;
-                // On a partial match pos stays put while count advances; a mismatch resets count
-                // and moves pos by one, so a match at the very end of the array can index past it
-                // and land in the catch.
+                // On a partial match pos stays put while count advances; a mismatch, or the end of
+                // the array in a partial match, resets count and moves pos by one.
                 while (pos < length)
                 {
-                    if (firmware[pos + count] == chars[count])
+                    if (pos + count < length && firmware[pos + count] == chars[count])
                         count++;
                     else
                     {
@@ -97,7 +96,7 @@ namespace ProductionFlashing
                         pos = (int)length - 10000;
                     while (pos < length)
                     {
-                        if (firmware[pos + count] == chars2[count])
+                        if (pos + count < length && firmware[pos + count] == chars2[count])
                             count++;
                         else
                         {

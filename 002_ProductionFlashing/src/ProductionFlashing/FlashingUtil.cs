@@ -33,17 +33,20 @@ namespace ProductionFlashing
         const string AFD_GUID = "guid";
 
         /// <summary>
-        /// Holds one updater per pen being flashed; the finders read it without locking, but every
-        /// removal takes the list's lock.
+        /// Holds one updater per pen being flashed; the finders and every change take the list's
+        /// lock.
         /// </summary>
         public static List<IPenUpdater> Pens = new List<IPenUpdater>(1);
 
         public static IPenUpdater FindUpdaterByID(ulong ullPenID)
         {
-            foreach (IPenUpdater updater in Pens)
+            lock (Pens)
             {
-                if (updater.Config.PenID == ullPenID)
-                    return updater;
+                foreach (IPenUpdater updater in Pens)
+                {
+                    if (updater.Config.PenID == ullPenID)
+                        return updater;
+                }
             }
 
             return null;
@@ -51,10 +54,13 @@ namespace ProductionFlashing
 
         public static IPenUpdater FindUpdaterByHandle(PenHandle oPenHandle)
         {
-            foreach (IPenUpdater obj in Pens)
+            lock (Pens)
             {
-                if (obj.Handle == oPenHandle)
-                    return obj;
+                foreach (IPenUpdater obj in Pens)
+                {
+                    if (obj.Handle == oPenHandle)
+                        return obj;
+                }
             }
 
             return null;
@@ -411,9 +417,10 @@ namespace ProductionFlashing
                                            ref string sPulseAppsFolder, ref string sChamAppsFolder, ref string sBundlePath,
                                            ref bool masterReset, ref bool bundleAllowFw, ref bool bundleAllowApps, ref bool advancedAllowFw, ref bool advancedAllowApps)
         {
+            Microsoft.Win32.RegistryKey mReg = null;
             try
             {
-                Microsoft.Win32.RegistryKey mReg = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(
+                mReg = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(
                      @"Software\Quabenor\FlashingTools");
                 if (mReg == null)
                 {
@@ -442,6 +449,7 @@ namespace ProductionFlashing
             {
                 Logger.LogCategory(string.Format("Get last settings from registry failed. Exception: {0}", e.ToString()),
                                     "GetLastInfo");
+                if (mReg != null) mReg.Close();
             }
         }
 
@@ -453,9 +461,10 @@ namespace ProductionFlashing
         public static void GetLastInfo(ref string sCommonAppsFolder, ref string sBundlePath, List<PenResourceInfo> penResourceInfos,
                                    ref bool masterReset, ref bool bundleAllowFw, ref bool bundleAllowApps, ref bool advancedAllowFw, ref bool advancedAllowApps)
         {
+            Microsoft.Win32.RegistryKey mReg = null;
             try
             {
-                Microsoft.Win32.RegistryKey mReg = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(
+                mReg = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(
                       @"Software\Quabenor\FlashingTools");
                 if (mReg == null)
                 {
@@ -489,6 +498,7 @@ namespace ProductionFlashing
             {
                 Logger.LogCategory(string.Format("Get last settings from registry failed. Exception: {0}", e.ToString()),
                                     "GetLastInfo");
+                if (mReg != null) mReg.Close();
             }
         }
 
@@ -659,10 +669,9 @@ namespace ProductionFlashing
             
             try
             {
+                // The helper fills version, build number, date and branch, in that order.
                 DFUVersionHelper.GetDFUVersionInfo(sFirmwareFile, ref FirmwareVer, ref FirmwareDateCodeString, ref FirmwareLabel, ref FirmwareBranch);
-                // The log text has four placeholders for five arguments, so the label is logged as
-                // the branch and the branch value is dropped.
-                string log = string.Format("Selected firmware file {0}, ver={1}, date={2}, branch={3}",
+                string log = string.Format("Selected firmware file {0}, ver={1}, build={2}, date={3}, branch={4}",
                     sFirmwareFile, FirmwareVer, FirmwareDateCodeString, FirmwareLabel, FirmwareBranch);
                 Logger.LogCategory(log, "GetFirmwareVersion");
             }
@@ -719,8 +728,8 @@ namespace ProductionFlashing
 
         /// <summary>
         /// Repeats the pen search until it succeeds. A missing pen service asks the user to retry
-        /// or cancel. Any other exception is logged and retried at once with no limit and no delay,
-        /// so a lasting failure never returns.
+        /// or cancel. Any other exception is logged and the search given up; the next stalled or
+        /// undocked pen searches again.
         /// </summary>
         public static void DoFind(ref Smartpens smartpens)
         {
@@ -746,7 +755,7 @@ namespace ProductionFlashing
                 {
                     Logger.LogCategory(string.Format("Find pens failed. Exception {0}", ex.ToString()),
                         "FindPens");
-                    continue;
+                    break;
                 }
                 break;
             }
@@ -836,9 +845,9 @@ namespace ProductionFlashing
         }
 
         /// <summary>
-        /// Parses "key: value" lines and skips lines that start with ';', '#' or '\''. Only the
-        /// text up to the second colon is kept as the value. A repeated key, a blank line repeated,
-        /// throws on Add.
+        /// Parses "key: value" lines and skips lines that start with ';', '#' or '\''. The value is
+        /// all the text after the first colon. A repeated key, a blank line repeated or a key of a
+        /// later manifest section, keeps its first value.
         /// </summary>
         public static Dictionary<string, string> ReadProperties(StreamReader stream)
         {
@@ -850,10 +859,10 @@ namespace ProductionFlashing
                     || strLine.StartsWith("#")
                     || strLine.StartsWith("'")))
                 {
-                    String[] keyValue = strLine.Split(':');
+                    String[] keyValue = strLine.Split(new char[] { ':' }, 2);
                     String key = keyValue[0];
                     String value = (keyValue.Length > 1) ? keyValue[1] : "";
-                    dictionary.Add(key.Trim(), value.Trim());
+                    if (!dictionary.ContainsKey(key.Trim())) dictionary.Add(key.Trim(), value.Trim());
 
                 }
             }

@@ -392,7 +392,7 @@ namespace ProductionFlashing
             try
             {
                 // Each call has its own try, so a failing status refresh does not skip the updater
-                // check. Exceptions are swallowed so later ticks keep running.
+                // check. Exceptions are caught so later ticks keep running; a failed check is logged.
                 EventHandler_StatusUpdate();
             }
             catch (Exception) { }
@@ -402,7 +402,10 @@ namespace ProductionFlashing
                 // Passed by ref, so the call may replace m_Smartpens.
                 FlashingUtil.CheckUpdaterStatus(ref m_Smartpens);
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                Logger.LogCategory(string.Format("Check updater status failed. Exception: {0}", ex.ToString()), "StatusCheck");
+            }
         }
 
         /// <summary>
@@ -499,26 +502,29 @@ namespace ProductionFlashing
             }
             else // m_fRunning == true
             {
-                // If anything is still processing, ask the user if he really want to abort.
+                // If anything is still processing, ask the user if he really want to abort. The
+                // list is copied under its lock, so the prompt holds no lock while it is open.
+                IPenUpdater[] pens;
                 lock (FlashingUtil.Pens)
                 {
-                    foreach (IPenUpdater pu in FlashingUtil.Pens)
+                    pens = FlashingUtil.Pens.ToArray();
+                }
+                foreach (IPenUpdater pu in pens)
+                {
+                    // Any pen not Finished or Error, including one in None, triggers the
+                    // prompt. It is shown at most once.
+                    if (pu.State != ProcessState.Finished && pu.State != ProcessState.Error)
                     {
-                        // Any pen not Finished or Error, including one in None, triggers the
-                        // prompt. It is shown at most once.
-                        if (pu.State != ProcessState.Finished && pu.State != ProcessState.Error)
+                        DialogResult oRes = MessageBox.Show(
+                            "There are pens currently being updated.  Are you sure you want to ABORT?",
+                            "ABORT Flashing Pens?",
+                            MessageBoxButtons.OKCancel, MessageBoxIcon.Warning);
+                        if (oRes == DialogResult.Cancel)
                         {
-                            DialogResult oRes = MessageBox.Show(
-                                "There are pens currently being updated.  Are you sure you want to ABORT?",
-                                "ABORT Flashing Pens?",
-                                MessageBoxButtons.OKCancel, MessageBoxIcon.Warning);
-                            if (oRes == DialogResult.Cancel)
-                            {
-                                // On cancel, listening continues and nothing below runs.
-                                return;
-                            }
-                            break;
+                            // On cancel, listening continues and nothing below runs.
+                            return;
                         }
+                        break;
                     }
                 }
 

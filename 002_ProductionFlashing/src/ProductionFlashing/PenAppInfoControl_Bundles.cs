@@ -361,12 +361,14 @@ namespace ProductionFlashing
 
         /// <summary>
         /// Shared between the UI thread and the worker. The UI writes BundleFile and reload; the
-        /// worker reads both and clears reload.
+        /// worker reads both and clears reload. running is true from a worker's start until it
+        /// takes no next pass.
         /// </summary>
         private class ExtractInfo
         {
             public string BundleFile;
             public bool reload = false;
+            public bool running = false;
         }
         private ExtractInfo extractInfo = new ExtractInfo();
         Thread extractThread;
@@ -383,6 +385,8 @@ namespace ProductionFlashing
                 // ExtractBundle or form closing set it during this pass.
                 extractInfo.reload = false;
                 m_verifyBundle = false;
+                // The pass clears the pens itself, so none keeps what a pass it broke off enabled.
+                ClearResourceInfo();
                 if (!System.IO.File.Exists(extractInfo.BundleFile))
                 {
                     string log = string.Format("Bundle file {0} doesn't exist", extractInfo.BundleFile);
@@ -448,6 +452,7 @@ namespace ProductionFlashing
                 bundle.ExtractFiles(folderList, tempPath, ref extractInfo.reload);
                 if (extractInfo.reload)
                 {
+                    System.IO.Directory.Delete(tempPath, true);
                     continue;
                 }
 
@@ -532,14 +537,16 @@ namespace ProductionFlashing
                                     destinationFile = System.IO.Path.Combine(bundleFirmwareFolder, System.IO.Path.GetFileName(file.FileName));
                                     try
                                     {
-                                        // A failed copy is only logged. The pen info below is
-                                        // still enabled with the expected destination path.
+                                        // A failed copy fails the pass: the pen info below is not
+                                        // enabled and the bundle is not verified.
                                         System.IO.File.Copy(sourceFile, destinationFile, true);
                                     }
                                     catch (Exception x)
                                     {
                                         GARTATRO.Common.Util.Logger.Logger.LogCategory(string.Format(
                                             "Loading Bundle. Exception: {0}", x.ToString()), "Bundle");
+                                        ShowLoading(false);
+                                        restart = true;
                                     }
                                 }
                             }
@@ -555,13 +562,13 @@ namespace ProductionFlashing
                         }
                     }
                 }
-                // A restart requested during copying skips the cleanup and publishing below. The
-                // while test then starts the next pass.
+                // A failed copy or a new pick during copying skips the publishing below. The
+                // while test then starts the next pass for a new pick, or ends a failed load.
+                System.IO.Directory.Delete(tempPath, true);
                 if (restart || extractInfo.reload)
                 {
                     continue;
                 }
-                System.IO.Directory.Delete(tempPath, true);
 
                 // Description and path are published only after a full pass, so a failed load
                 // leaves the previous values in these fields.
@@ -576,13 +583,26 @@ namespace ProductionFlashing
                 ShowLoading(false);
 
                 NotifyChanged();
-            } while (((ExtractInfo)extractInfoObject).reload);
+            } while (TakeNextPass((ExtractInfo)extractInfoObject));
 
             // Shown once the loop ends without a successful pass, whether the last failure came
             // from a missing file, failed verification or an unreadable bundle.
             if (!m_verifyBundle)
             {
                 ShowLoadFailure();
+            }
+        }
+
+        /// <summary>
+        /// The worker's loop test, under the lock that ExtractBundle takes, so a pick either makes
+        /// this worker take another pass or finds it ending and starts a new one.
+        /// </summary>
+        private bool TakeNextPass(ExtractInfo info)
+        {
+            lock (info)
+            {
+                info.running = info.reload;
+                return info.running;
             }
         }
 
@@ -593,15 +613,19 @@ namespace ProductionFlashing
 
             ShowLoading(true, string.Format("Loading {0}. Please wait...", System.IO.Path.GetFileName(extractInfo.BundleFile)));
 
-            // Only one worker runs at a time. If one is alive, flagging reload makes it drop the
+            // Only one worker runs at a time. If one is running, flagging reload makes it drop the
             // current pass and load the BundleFile just stored.
-            if (extractThread != null && extractThread.IsAlive)
+            lock (extractInfo)
             {
-                extractInfo.reload = true;
-                return;
+                if (extractInfo.running)
+                {
+                    extractInfo.reload = true;
+                    return;
+                }
+                extractInfo.running = true;
+                extractThread = new Thread(ExtractBundleThread);
+                extractThread.Start(extractInfo);
             }
-            extractThread = new Thread(ExtractBundleThread);
-            extractThread.Start(extractInfo);
         }
 
         private void loadBundle(string bundleFile)
@@ -620,14 +644,23 @@ namespace ProductionFlashing
             dlg.Title = "Select a bundle file for pen.";
             if (!string.IsNullOrEmpty(m_sBundleFile))
             {
-                // GetFullPath lets a relative stored path still yield a directory to open in.
-                dlg.InitialDirectory = System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(m_sBundleFile));
+                // GetFullPath lets a relative stored path still yield a directory to open in. A
+                // typed path that is no valid path leaves the dialog in its default folder.
+                try
+                {
+                    dlg.InitialDirectory = System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(m_sBundleFile));
+                }
+                catch (Exception) { }
             }
             dlg.Filter = "Bundle files (*.bnd)|*.bnd|All files (*.*)|*.*";
             dlg.FilterIndex = 1;
             dlg.RestoreDirectory = true;
             dlg.CheckFileExists = true;
-            dlg.FileName = System.IO.Path.GetFileName(m_sBundleFile);
+            try
+            {
+                dlg.FileName = System.IO.Path.GetFileName(m_sBundleFile);
+            }
+            catch (Exception) { }
 
             if (dlg.ShowDialog() == DialogResult.OK)
             {

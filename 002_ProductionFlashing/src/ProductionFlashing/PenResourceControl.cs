@@ -54,8 +54,13 @@ namespace ProductionFlashing
             if (!String.IsNullOrEmpty(penResourceInfo.FirmwareFile))
             {
                 // GetFullPath runs first so that a bare or relative file name still yields a
-                // folder. GetDirectoryName of a bare name is empty.
-                openFileDialog.InitialDirectory = System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(penResourceInfo.FirmwareFile));
+                // folder. GetDirectoryName of a bare name is empty. A typed path that is no valid
+                // path leaves the dialog in its default folder.
+                try
+                {
+                    openFileDialog.InitialDirectory = System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(penResourceInfo.FirmwareFile));
+                }
+                catch (Exception) { }
             }
             openFileDialog.Filter = "DFU files (*.dfu)|*.dfu|All files (*.*)|*.*";
             openFileDialog.FilterIndex = 1;
@@ -63,7 +68,11 @@ namespace ProductionFlashing
             // resolving the same way.
             openFileDialog.RestoreDirectory = true;
             openFileDialog.CheckFileExists = true;
-            openFileDialog.FileName = Path.GetFileName(penResourceInfo.FirmwareFile);
+            try
+            {
+                openFileDialog.FileName = Path.GetFileName(penResourceInfo.FirmwareFile);
+            }
+            catch (Exception) { }
             if (openFileDialog.ShowDialog() == DialogResult.OK)
             {
                 penResourceInfo.FirmwareFile = openFileDialog.FileName;

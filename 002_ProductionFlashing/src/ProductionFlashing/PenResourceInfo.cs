@@ -42,9 +42,8 @@ namespace ProductionFlashing
 
 
         /// <summary>
-        /// Copies settings only. FirmwareReady and FirmwareInfo keep their defaults (false and a
-        /// new FwInfo) and Enable stays true, because CopyFrom never copies them and never calls
-        /// VerifyFw.
+        /// Copies settings only. Enable stays true, because CopyFrom never copies it; FirmwareReady
+        /// and FirmwareInfo are read from the copied firmware file.
         /// </summary>
         public PenResourceInfo(PenResourceInfo penResourceInfo)
         {
@@ -59,7 +58,8 @@ namespace ProductionFlashing
             this.penType = penResourceInfo.penType;
             this.fullName = penResourceInfo.fullName;
             this.shortName = penResourceInfo.shortName;
-            this.firmwareFile = penResourceInfo.firmwareFile;
+            // Through the property, so FirmwareReady and FirmwareInfo follow the new file.
+            this.FirmwareFile = penResourceInfo.firmwareFile;
             this.appFolder = penResourceInfo.appFolder;
             this.fwRequire = penResourceInfo.fwRequire;
             this.allowInstallFirmware = penResourceInfo.allowInstallFirmware;
@@ -186,7 +186,7 @@ namespace ProductionFlashing
             else
             {
                 // reset the firmware info
-                this.FirmwareInfo.BuildVersion = this.FirmwareInfo.BuildDate = this.FirmwareInfo.BuildBranch = "";
+                this.FirmwareInfo.BuildVersion = this.FirmwareInfo.BuildDate = this.FirmwareInfo.BuildBranch = this.FirmwareInfo.BuildNumber = "";
             }
         }
 

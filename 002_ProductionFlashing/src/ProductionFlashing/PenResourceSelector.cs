@@ -62,7 +62,7 @@ namespace ProductionFlashing
         private bool SelectFirmware()
         {
 
-            OpenFileDialog openFileDialog = new OpenFileDialog();
+            using OpenFileDialog openFileDialog = new OpenFileDialog();
             openFileDialog.Title = "Change the pen firmware - use this feature with caution!";
             openFileDialog.Filter = "DFU files (*.dfu)|*.dfu";
             openFileDialog.RestoreDirectory = true;

@@ -228,10 +228,12 @@ namespace ProductionFlashing.Configuration
 
 				XmlNode pensNode = GetFirstChildNode(advTabNode, "Pens");
 				// Each child element of Pens is one pen model, and its element name, lowercased,
-				// becomes the model name; comments or text nodes here would also be taken as pens
-				// and throw on the missing children.
+				// becomes the model name; comments and other nodes are passed over.
 				foreach (XmlNode pen in pensNode)
 				{
+					if (pen.NodeType != XmlNodeType.Element)
+						continue;
+
 					XmlNode enableNode = GetFirstChildNode(pen, "Enable");
 					XmlNode firmwareNode = GetFirstChildNode(pen, "Firmware");
 					XmlNode appsNode = GetFirstChildNode(pen, "Apps");
@@ -242,8 +244,8 @@ namespace ProductionFlashing.Configuration
 					penConfig.Firmware = firmwareNode.InnerText;
 					penConfig.Apps = appsNode.InnerText;
 
-					// PenConfigs is appended to and never cleared, so calling Load twice
-					// duplicates the entries, and pens added before a failure stay in the list.
+					// PenConfigs is appended to and cleared only on a failure, so calling Load
+					// twice duplicates the entries.
 					advancedTab.PenConfigs.Add(penConfig);
 				}
 
@@ -253,14 +255,18 @@ namespace ProductionFlashing.Configuration
 			// If can not load configuration, log exception and use default configuration
 			catch (Exception exception)
 			{
-				// The fallback resets only the tab, bundle settings and reset flag; advanced tab
-				// values and any pens already parsed keep whatever was loaded before the
-				// exception.
+				// The fallback resets the tab, bundle and advanced tab settings, the pens and the
+				// reset flag.
 				selectTab = "Bundle";
 
 				bundleTab.BundlFile = "";
 				bundleTab.EnableFirmware = false;
 				bundleTab.EnableApps = false;
+
+				advancedTab.EnableFirmware = false;
+				advancedTab.EnableApps = false;
+				advancedTab.CommonApps = "";
+				advancedTab.PenConfigs.Clear();
 
 				masterReset = false;
 

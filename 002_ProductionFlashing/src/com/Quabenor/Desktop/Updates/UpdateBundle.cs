@@ -101,11 +101,9 @@ namespace com.Quabenor.Desktop.Updates
         {
             // If we haven't been read yet, first read it.
 
-            if (_zipFile == null)
+            if (_zipFile == null && !Read())
             {
-                // The result of Read is ignored here, so a failed read still goes on to
-                // extraction.
-                Read();
+                throw new InvalidZipFileFormatException("Cannot read bundle " + _zipFilePath);
             }
 
             // Extracted by exact name "Bom.xml"; the presence check ignores case but this call
@@ -117,9 +115,9 @@ namespace com.Quabenor.Desktop.Updates
         {
             // If we haven't been read yet, first read it.
 
-            if (_zipFile == null)
+            if (_zipFile == null && !Read())
             {
-                Read();
+                throw new InvalidZipFileFormatException("Cannot read bundle " + _zipFilePath);
             }
 
             // The BOM and update description go first, before the firmware images, so they are

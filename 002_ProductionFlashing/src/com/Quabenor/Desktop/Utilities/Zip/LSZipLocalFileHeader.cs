@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text;
 
 namespace com.Quabenor.Desktop.Utilities.Zip
 {
@@ -195,9 +196,9 @@ namespace com.Quabenor.Desktop.Utilities.Zip
             //Store file name
             if (this.FileNameLength > 0)
             {
-                // ReadChars uses the reader's encoding, so with multi-byte names the number of
-                // bytes consumed can differ from FileNameLength.
-                this.FileName = new string(br.ReadChars(this.FileNameLength));
+                // FileNameLength counts bytes, so exactly that many are read and decoded as UTF-8,
+                // as the central directory header does.
+                this.FileName = Encoding.UTF8.GetString(br.ReadBytes(this.FileNameLength));
             }
 
             //Store extra field
@@ -252,10 +253,10 @@ namespace com.Quabenor.Desktop.Utilities.Zip
             //31, ..., n + 30
             if (this.FileNameLength > 0)
             {
-                // Writes exactly FileNameLength chars. If FileName is shorter than that,
-                // ToCharArray throws.
-                char[] tempCh = this.FileName.ToCharArray(0, (int)this.FileNameLength);
-                br.Write(tempCh);
+                // Writes exactly FileNameLength bytes of the UTF-8 name. If FileName encodes to
+                // fewer bytes than that, Write throws.
+                byte[] nameBytes = Encoding.UTF8.GetBytes(this.FileName);
+                br.Write(nameBytes, 0, (int)this.FileNameLength);
             }
 
             //31 + n, ..., n + m + 30
