@@ -15,12 +15,10 @@ namespace ProductionFlashing
             int pos = verStart + offset;
             // Assembles a little-endian 32-bit value from four bytes, e.g. bytes 10 20 00 00 give
             // 0x2010 (8208); a top byte of 0x80 or more yields a negative int.
-            int res = (0xff & data[pos]) | (0xff & data[pos + 1]) << 8 | (0xff & data[pos + 2]) << 16 | (0xff & data[pos + 3]) << 24;
-
-            return res;
+            return (0xff & data[pos]) | (0xff & data[pos + 1]) << 8 | (0xff & data[pos + 2]) << 16 | (0xff & data[pos + 3]) << 24;
         }
 
-        private static string ReadString(byte[] data, int verStart, int startPointer, int offset)
+        private static string ReadString(byte[] data, int verStart, int stringPointer, int offset)
         {
             int pointerVal = ReadPointer(data, verStart, offset);
             // A zero pointer means the field is empty, and it reads as the text "0" rather than as
@@ -31,7 +29,7 @@ namespace ProductionFlashing
             // Pointers hold absolute addresses and stringPointer is the address that maps to
             // verStart, so pointer minus stringPointer plus verStart is the file position, e.g.
             // pointer 0x2010, start 0x2000 and verStart 500 give position 516.
-            int pos = pointerVal - startPointer + verStart;
+            int pos = pointerVal - stringPointer + verStart;
             return ReadString(data, ref pos);
         }
 
@@ -63,7 +61,7 @@ namespace ProductionFlashing
                 byte[] firmware = new byte[length];
                 stream.Read(firmware, 0, System.Convert.ToInt32(length));
 
-                byte[] chars = Encoding.ASCII.GetBytes("$VER");
+                byte[] verMarker = Encoding.ASCII.GetBytes("$VER");
 
                 // look for the start of the version block, assuming that $VER is unique...
                 int count = 0;
@@ -72,14 +70,14 @@ namespace ProductionFlashing
                 // the array in a partial match, resets count and moves pos by one.
                 while (pos < length)
                 {
-                    if (pos + count < length && firmware[pos + count] == chars[count])
+                    if (pos + count < length && firmware[pos + count] == verMarker[count])
                         count++;
                     else
                     {
                         count = 0;
                         pos++;
                     }
-                    if (count == chars.Length)
+                    if (count == verMarker.Length)
                         break;
                 }
 
@@ -88,7 +86,7 @@ namespace ProductionFlashing
                 {
                     // look for .elf, searching only the last 10K of the file
                    
-                    byte[] chars2 = Encoding.ASCII.GetBytes(".elf");
+                    byte[] elfMarker = Encoding.ASCII.GetBytes(".elf");
                     count = 0;
                     pos = 0;
                     // Files of 10000 bytes or fewer are searched from the start.
@@ -96,14 +94,14 @@ namespace ProductionFlashing
                         pos = (int)length - 10000;
                     while (pos < length)
                     {
-                        if (pos + count < length && firmware[pos + count] == chars2[count])
+                        if (pos + count < length && firmware[pos + count] == elfMarker[count])
                             count++;
                         else
                         {
                             count = 0;
                             pos++;
                         }
-                        if (count == chars2.Length)
+                        if (count == elfMarker.Length)
                             break;
                     }
                     if (pos == length)
@@ -173,43 +171,43 @@ namespace ProductionFlashing
                     #region new j00r firmware reading
                     // pos is the offset of "$VER" in the file; each table entry after it is a
                     // 4-byte pointer.
-                    int startPointer = pos;
-                    // The pointer at offset 8 gives the address that maps to startPointer; string
+                    int verStart = pos;
+                    // The pointer at offset 8 gives the address that maps to verStart; string
                     // pointers begin at offset 12 and advance by 4.
                     int offset = 8;
                     int stringPointer = 0;
                     // read the pointer to where the strings begin
-                    stringPointer = ReadPointer(firmware, startPointer, offset);
+                    stringPointer = ReadPointer(firmware, verStart, offset);
 
                     // read the version ID
                     offset = offset + 4;
                     // Skipped fields are still read in order so that offset matches the fixed
                     // table layout.
-                    ReadString(firmware, startPointer, stringPointer, offset);
+                    ReadString(firmware, verStart, stringPointer, offset);
                     offset = offset + 4;
                     // read the version string
-                    string VersionStr = ReadString(firmware, startPointer, stringPointer, offset);
+                    string VersionStr = ReadString(firmware, verStart, stringPointer, offset);
                     offset = offset + 4;
                     // read the build time
-                    string BuildTime = ReadString(firmware, startPointer, stringPointer, offset);
+                    string BuildTime = ReadString(firmware, verStart, stringPointer, offset);
                     offset = offset + 4;
                     // read the version guid
-                    string VersionGUID = ReadString(firmware, startPointer, stringPointer, offset);
+                    string VersionGUID = ReadString(firmware, verStart, stringPointer, offset);
                     offset = offset + 4;
                     // read the owner of the build
-                    ReadString(firmware, startPointer, stringPointer, offset);
+                    ReadString(firmware, verStart, stringPointer, offset);
                     offset = offset + 4;
                     // read the feature lock string for firmware
-                    ReadString(firmware, startPointer, stringPointer, offset);
+                    ReadString(firmware, verStart, stringPointer, offset);
                     offset = offset + 4;
                     // read the build config string for firmware
-                    ReadString(firmware, startPointer, stringPointer, offset);
+                    ReadString(firmware, verStart, stringPointer, offset);
                     offset = offset + 4;
                     // read the time/date stamp of when the new os entry point function was compiled
-                    ReadString(firmware, startPointer, stringPointer, offset);
+                    ReadString(firmware, verStart, stringPointer, offset);
                     offset = offset + 4;
                     // read the build number for the product
-                    string BuildNumb = ReadString(firmware, startPointer, stringPointer, offset);
+                    string BuildNumb = ReadString(firmware, verStart, stringPointer, offset);
 
                     BuildDate = BuildTime;
                     BuildVersion = VersionStr;
