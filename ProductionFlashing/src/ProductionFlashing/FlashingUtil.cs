@@ -231,23 +231,23 @@ namespace ProductionFlashing
         public static string PenTypeString(PenTypeInfo penType)
         {
             String retval;
-            if (penType.MajorType == 1)
+            if (penType.MajorType == (int)PenAPI.PenTypeTypes.PEN_TYPE_PULSE)
             {
                 retval = "P"; 
             }
-            else if (penType.MajorType == 2)
+            else if (penType.MajorType == (int)PenAPI.PenTypeTypes.PEN_TYPE_CHAMELEON)
             {
                 retval = "C";
             }
-            else if (penType.MajorType == 3)
+            else if (penType.MajorType == (int)PenAPI.PenTypeTypes.PEN_TYPE_BEETLE)
             {
                 retval = "B";
             }
-            else if (penType.MajorType == 4)
+            else if (penType.MajorType == (int)PenAPI.PenTypeTypes.PEN_TYPE_ROACH)
             {
                 retval = "R";
             }
-            else if (penType.MajorType == 5)
+            else if (penType.MajorType == (int)PenAPI.PenTypeTypes.PEN_TYPE_VECTOR)
             {
                 retval = "V";
             }
@@ -478,14 +478,14 @@ namespace ProductionFlashing
 
                 foreach (PenResourceInfo info in penResourceInfos)
                 {
-                    string temp = (string)mReg.GetValue(info.FullName + "FirmwareFile");
-                    string temp2 = (string)mReg.GetValue(info.FullName + "AppsFolder");
-                    string temp3 = (string)mReg.GetValue(info.FullName + "Enable");
+                    string firmwareFile = (string)mReg.GetValue(info.FullName + "FirmwareFile");
+                    string appsFolder = (string)mReg.GetValue(info.FullName + "AppsFolder");
+                    string enable = (string)mReg.GetValue(info.FullName + "Enable");
 
-                    info.FirmwareFile = (string.IsNullOrEmpty(temp)) ? "" : temp;
-                    info.AppFolder = (string.IsNullOrEmpty(temp2)) ? "" : temp2;
+                    info.FirmwareFile = (string.IsNullOrEmpty(firmwareFile)) ? "" : firmwareFile;
+                    info.AppFolder = (string.IsNullOrEmpty(appsFolder)) ? "" : appsFolder;
                     
-                    info.Enable = (temp3 == "True") ? true : false;
+                    info.Enable = (enable == "True") ? true : false;
                 }
                 masterReset = ((string)mReg.GetValue("MasterReset")).Equals("1");
                 bundleAllowFw = ((string)mReg.GetValue("BundleAllowFirmware")).Equals("1");
@@ -561,7 +561,6 @@ namespace ProductionFlashing
         /// </summary>
         private static bool FoldersExist(string parentFolder, List<PenResourceInfo> penResourceInfos)
         {
-            bool result = true;
             foreach (PenResourceInfo info in penResourceInfos)
             {
                 if (info.FwRequire != Require_Type.Disabled && 
@@ -570,7 +569,7 @@ namespace ProductionFlashing
                     return false;
                 }
             }
-            return result;
+            return true;
         }
 
         /// <summary>
@@ -663,16 +662,16 @@ namespace ProductionFlashing
         public static string GetFirmwareVersion(string sFirmwareFile)
         {
             string FirmwareVer = "";
-            string FirmwareLabel = "";
+            string FirmwareDate = "";
             string FirmwareBranch = "";
-            string FirmwareDateCodeString = "";
+            string FirmwareBuildNumber = "";
             
             try
             {
                 // The helper fills version, build number, date and branch, in that order.
-                DFUVersionHelper.GetDFUVersionInfo(sFirmwareFile, ref FirmwareVer, ref FirmwareDateCodeString, ref FirmwareLabel, ref FirmwareBranch);
+                DFUVersionHelper.GetDFUVersionInfo(sFirmwareFile, ref FirmwareVer, ref FirmwareBuildNumber, ref FirmwareDate, ref FirmwareBranch);
                 string log = string.Format("Selected firmware file {0}, ver={1}, build={2}, date={3}, branch={4}",
-                    sFirmwareFile, FirmwareVer, FirmwareDateCodeString, FirmwareLabel, FirmwareBranch);
+                    sFirmwareFile, FirmwareVer, FirmwareBuildNumber, FirmwareDate, FirmwareBranch);
                 Logger.LogCategory(log, "GetFirmwareVersion");
             }
             catch (Exception ex)
@@ -703,8 +702,6 @@ namespace ProductionFlashing
             else
             {
                 Type t = oControl.GetType();
-
-                t.GetProperties();
 
                 PropertyInfo[] props = t.GetProperties();
 
@@ -892,15 +889,15 @@ namespace ProductionFlashing
                 }
                 else
                 {
-                    using (StreamReader streamReader1 = ReadInternalZip(filePath, MANIFEST))
+                    using (StreamReader streamReader = ReadInternalZip(filePath, MANIFEST))
                     {
-                        Dictionary<String, String> dictionary1 = ReadProperties(streamReader1);
-                        info.Version = dictionary1[PENLET_VERSION];
+                        Dictionary<String, String> dictionary = ReadProperties(streamReader);
+                        info.Version = dictionary[PENLET_VERSION];
                     }
-                    using (StreamReader streamReader2 = ReadInternalZip(filePath, AFD_INFO))
+                    using (StreamReader streamReader = ReadInternalZip(filePath, AFD_INFO))
                     {
-                        Dictionary<String, String> dictionary2 = ReadProperties(streamReader2);
-                        info.Guid = dictionary2[AFD_GUID];
+                        Dictionary<String, String> dictionary = ReadProperties(streamReader);
+                        info.Guid = dictionary[AFD_GUID];
                     }
                 }
                 // IndexOf > 0 skips an underscore at position 0. The Remove cuts three characters
