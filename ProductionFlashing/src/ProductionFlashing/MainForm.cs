@@ -153,7 +153,7 @@ namespace ProductionFlashing
                 commonApps = config.AdvancedTab.CommonApps;
 
                 // Update penResourceInfosBundle.BundleFilepath
-                bundleFile = config.BundleTab.BundlFile;
+                bundleFile = config.BundleTab.BundleFile;
 
                 enableFirmwareBundle = config.BundleTab.EnableFirmware;
                 enableAppBundle = config.BundleTab.EnableApps;

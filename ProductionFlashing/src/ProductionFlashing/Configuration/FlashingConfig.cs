@@ -212,18 +212,18 @@ namespace ProductionFlashing.Configuration
 				XmlNode enableFwNode = GetFirstChildNode(bundleTabNode, "EnableFirmware");
 				XmlNode enableAppsNode = GetFirstChildNode(bundleTabNode, "EnableApplications");
 
-				bundleTab.BundlFile = bundleFileNode.InnerText;
+				bundleTab.BundleFile = bundleFileNode.InnerText;
 				bundleTab.EnableFirmware = enableFwNode.InnerText.Equals("true");
 				bundleTab.EnableApps = enableAppsNode.InnerText.Equals("true");
 
 				// Load advanced tab configuration
 				XmlNode optionNode = GetFirstChildNode(advTabNode, "Options");
-				XmlNode enableFwNode2 = GetFirstChildNode(optionNode, "EnableFirmware");
-				XmlNode enableAppsNode2 = GetFirstChildNode(optionNode, "EnableApplications");
+				XmlNode advEnableFwNode = GetFirstChildNode(optionNode, "EnableFirmware");
+				XmlNode advEnableAppsNode = GetFirstChildNode(optionNode, "EnableApplications");
 				XmlNode commonAppsNode = GetFirstChildNode(optionNode, "CommonApps");
 
-				advancedTab.EnableFirmware = enableFwNode2.InnerText.Equals("true");
-				advancedTab.EnableApps = enableAppsNode2.InnerText.Equals("true");
+				advancedTab.EnableFirmware = advEnableFwNode.InnerText.Equals("true");
+				advancedTab.EnableApps = advEnableAppsNode.InnerText.Equals("true");
 				advancedTab.CommonApps = commonAppsNode.InnerText;
 
 				XmlNode pensNode = GetFirstChildNode(advTabNode, "Pens");
@@ -259,7 +259,7 @@ namespace ProductionFlashing.Configuration
 				// reset flag.
 				selectTab = "Bundle";
 
-				bundleTab.BundlFile = "";
+				bundleTab.BundleFile = "";
 				bundleTab.EnableFirmware = false;
 				bundleTab.EnableApps = false;
 
@@ -284,17 +284,17 @@ namespace ProductionFlashing.Configuration
 	{
 		private bool enableFirmware;
 		private bool enableApps;
-		private string bundlFile;
+		private string bundleFile;
 
-		public string BundlFile
+		public string BundleFile
 		{
 			get
 			{
-				return bundlFile;
+				return bundleFile;
 			}
 			set
 			{
-				bundlFile = value;
+				bundleFile = value;
 			}
 		}
 
