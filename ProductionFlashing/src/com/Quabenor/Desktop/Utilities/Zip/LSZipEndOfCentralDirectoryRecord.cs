@@ -65,24 +65,24 @@ namespace com.Quabenor.Desktop.Utilities.Zip
         /// <summary>
         /// Write the contents of this record to a stream
         /// </summary>
-        internal void Write(BinaryWriter br)
+        internal void Write(BinaryWriter bw)
         {
             // The signature is written little-endian as 50 4B 05 06, the marker that readers
             // search for from the end of the file.
-            br.Write((uint)0x06054b50);
-            br.Write(NumberOfThisDisk);
-            br.Write(NumberOfTheDiskWithTheStart);
-            br.Write(TotalNumberOfEntriesOnThisDisk);
-            br.Write(TotalNumberOfEntries);
-            br.Write(SizeOfTheCentralDirectory);
-            br.Write(OffsetOfStartOfCentralDirectory);
-            br.Write(ZIPFileCommentLength);
+            bw.Write(LSZipConstants.EndOfCentralDirectoryRecordSignature);
+            bw.Write(NumberOfThisDisk);
+            bw.Write(NumberOfTheDiskWithTheStart);
+            bw.Write(TotalNumberOfEntriesOnThisDisk);
+            bw.Write(TotalNumberOfEntries);
+            bw.Write(SizeOfTheCentralDirectory);
+            bw.Write(OffsetOfStartOfCentralDirectory);
+            bw.Write(ZIPFileCommentLength);
             if (ZIPFileCommentLength > 0)
             {
                 // ZIPFileComment must hold at least ZIPFileCommentLength characters, or
                 // ToCharArray throws.
                 char[] fileComment = ZIPFileComment.ToCharArray(0, ZIPFileCommentLength);
-                br.Write(fileComment);
+                bw.Write(fileComment);
             }
 
         }

@@ -214,41 +214,41 @@ namespace com.Quabenor.Desktop.Utilities.Zip
         /// <summary>
         /// Converts local file header structure into a byte stream
         /// </summary>
-        /// <param name="br">Binary writer</param>
-        internal void Write(BinaryWriter br)
+        /// <param name="bw">Binary writer</param>
+        internal void Write(BinaryWriter bw)
         {
             //1, 2, 3, 4
-            br.Write(0x04034b50u);
+            bw.Write(LSZipConstants.LocalFileHeaderSignature);
 
             //5, 6
-            br.Write(this.VersionNeededToExtract);
+            bw.Write(this.VersionNeededToExtract);
 
             //7, 8
-            br.Write(this.GeneralPurposeBitFlag);
+            bw.Write(this.GeneralPurposeBitFlag);
 
             //9, 10
-            br.Write(this.CompressionMethod);
+            bw.Write(this.CompressionMethod);
 
             //11, 12
-            br.Write(this.LastModFileTime);
+            bw.Write(this.LastModFileTime);
 
             //13, 14
-            br.Write(this.LastModFileDate);
+            bw.Write(this.LastModFileDate);
 
             //15, 16, 17, 18
-            br.Write(this.Crc32);
+            bw.Write(this.Crc32);
 
             //19, 20, 21, 22
-            br.Write(this.CompressedSize);
+            bw.Write(this.CompressedSize);
 
             //23, 24, 25, 26
-            br.Write(this.UncompressedSize);
+            bw.Write(this.UncompressedSize);
 
             //27, 28
-            br.Write(this.FileNameLength);
+            bw.Write(this.FileNameLength);
 
             //29, 30
-            br.Write(this.ExtraFieldLength);
+            bw.Write(this.ExtraFieldLength);
 
             //31, ..., n + 30
             if (this.FileNameLength > 0)
@@ -256,13 +256,13 @@ namespace com.Quabenor.Desktop.Utilities.Zip
                 // Writes exactly FileNameLength bytes of the UTF-8 name. If FileName encodes to
                 // fewer bytes than that, Write throws.
                 byte[] nameBytes = Encoding.UTF8.GetBytes(this.FileName);
-                br.Write(nameBytes, 0, (int)this.FileNameLength);
+                bw.Write(nameBytes, 0, this.FileNameLength);
             }
 
             //31 + n, ..., n + m + 30
             if (this.ExtraFieldLength > 0)
             {
-                br.Write(this.ExtraField, 0, (int)this.ExtraFieldLength);
+                bw.Write(this.ExtraField, 0, this.ExtraFieldLength);
             }
 
         }
