@@ -160,9 +160,7 @@ namespace GARTATRO.Common.Util.Logger
                 timeStr += " Milliseconds. ";
             }
 
-            string msg = timeStr + message;
-            msg = CreateCategoryMsg(msg, category);
-            return msg;
+            return CreateCategoryMsg(timeStr + message, category);
         }
 
         public static void LogTiming(string message, string category, TimeSpan difference)
@@ -183,16 +181,13 @@ namespace GARTATRO.Common.Util.Logger
 
         private static string CreateCategoryMsg(string message, string category)
         {
-            string str;
             string tmpCategory = category;
             if (tmpCategory.Length > MAXCATEGORYLENGTH)
                 tmpCategory = tmpCategory.Substring(0, MAXCATEGORYLENGTH);
             if (tmpCategory.Length < MAXCATEGORYLENGTH)
                 tmpCategory = tmpCategory.PadRight(MAXCATEGORYLENGTH);
 
-            str = "[" + tmpCategory + "] " + message;
-
-            return str;
+            return "[" + tmpCategory + "] " + message;
         }
 
         public static void LogCategory(string message, string category)
