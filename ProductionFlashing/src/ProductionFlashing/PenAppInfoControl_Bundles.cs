@@ -456,7 +456,6 @@ namespace ProductionFlashing
                     continue;
                 }
 
-                string extractFolder = tempPath;
                 bool restart = false;
                 foreach (com.Quabenor.Desktop.Updates.UpdateGroup group in updateInfo.GroupList)
                 {
@@ -527,7 +526,7 @@ namespace ProductionFlashing
                                     break;
                                 }
 
-                                string sourceFile = System.IO.Path.Combine(extractFolder, file.FileName);
+                                string sourceFile = System.IO.Path.Combine(tempPath, file.FileName);
                                 string destinationFile = "";
 
                                 // Only firmware-type files are copied here. The app folder is
