@@ -56,10 +56,10 @@ namespace ProductionFlashing
         {
             lock (Pens)
             {
-                foreach (IPenUpdater obj in Pens)
+                foreach (IPenUpdater updater in Pens)
                 {
-                    if (obj.Handle == oPenHandle)
-                        return obj;
+                    if (updater.Handle == oPenHandle)
+                        return updater;
                 }
             }
 
@@ -95,9 +95,9 @@ namespace ProductionFlashing
                 // delay between tries. It stops on the first call that doesn't throw, even if that
                 // call still returns 0.
                 int retryCount = 5;
-                for (int start = 0; start <= retryCount; start++)
+                for (int attempt = 0; attempt <= retryCount; attempt++)
                 {
-                    if (start > 0)
+                    if (attempt > 0)
                         Logger.LogCategory("Retry Getting Pen ID", "PenAttached");
 
                     try
@@ -120,9 +120,9 @@ namespace ProductionFlashing
             // If all six tries throw, penType keeps the caller's value, and the type match below
             // uses that value.
             int penTypeRetryCount = 5;
-            for (int start = 0; start <= penTypeRetryCount; start++)
+            for (int attempt = 0; attempt <= penTypeRetryCount; attempt++)
             {
-                if (start > 0)
+                if (attempt > 0)
                     Logger.LogCategory("Retry Getting Pen Type", "PenAttached");
 
                 try
