@@ -152,11 +152,11 @@ namespace GARTATRO.Common.Util.Logger
         {
             string timeStr = "";
 
-            double timeSpan = difference.TotalMilliseconds;
+            double milliseconds = difference.TotalMilliseconds;
             // Zero or negative durations get no time prefix.
-            if (timeSpan > 0)
+            if (milliseconds > 0)
             {
-                timeStr = timeSpan.ToString();
+                timeStr = milliseconds.ToString();
                 timeStr += " Milliseconds. ";
             }
 
