@@ -152,7 +152,7 @@ namespace ProductionFlashing
                 // Update common apps
                 commonApps = config.AdvancedTab.CommonApps;
 
-                // Update penResourceInfosBundle.BundleFilepath
+                // Bundle file for the Bundle tab
                 bundleFile = config.BundleTab.BundleFile;
 
                 enableFirmwareBundle = config.BundleTab.EnableFirmware;
@@ -375,10 +375,10 @@ namespace ProductionFlashing
                 }
 
                 // Update the pen status list
-                CurrencyManager currencyManager1 = (CurrencyManager)this.BindingContext[FlashingUtil.Pens];
+                CurrencyManager currencyManager = (CurrencyManager)this.BindingContext[FlashingUtil.Pens];
                 // Makes the bound ListBox re-read the items and redraw them, picking up additions,
                 // removals and state changes.
-                currencyManager1.Refresh();
+                currencyManager.Refresh();
             }
         }
 
